@@ -1,0 +1,40 @@
+using System;
+
+[Serializable]
+public class Layers : UnityEngine.MonoBehaviour {
+	
+	//-------------------------------
+	// 'Constants'
+	//-------------------------------
+	public static int ignoreRaycast = 2;
+	public static int receiveProjections = 9;
+	public static int terrain = 10;
+	public static int jeep = 12;
+	public static int trees = 14;
+	
+	
+	//-------------------------------
+	// Helpers
+	//-------------------------------
+	public static UnityEngine.LayerMask CreateInclusiveMask (int[] layers  ){
+		int mask = 0;
+		for (int i = 0; i < layers.Length; i++) {
+			// The & 31 keeps the shift within 0 to 31; Unity layers run from 0 to 31.
+			mask |= 1 << (layers[i] & 31);
+		}
+		return mask;
+	}
+	
+	public static UnityEngine.LayerMask CreateExclusiveMask (int[] layers  ){
+		int mask = 0;
+		for (int i = 0; i < layers.Length; i++) {
+			mask |= 1 << (layers[i] & 31);
+		}
+		// The result is every layer except those listed. An empty list gives all layers.
+		return ~mask;
+	}
+	
+	public void  Main (){
+	}
+	
+}

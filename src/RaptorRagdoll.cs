@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Ragdoll root. Start turns every child rigidbody, except one named like this object, into a
+/// towable, catchable RaptorPiece. capturedAlive is copied from the live raptor.
+/// </summary>
+[System.Serializable]
+public class RaptorRagdoll : MonoBehaviour {
+	public Transform ragdollRoot;
+	
+	[HideInInspector]
+	public RaptorPiece[] pieces = null;
+	
+	private bool alive = true;
+	
+	[HideInInspector]
+	public Transform transformC;
+	
+	public bool capturedAlive = false;
+	
+	public void Start () {
+		// find all ragdoll rigidbodies
+		Component[] rbs = GetComponentsInChildren<Rigidbody>();
+		
+		// create pointer array
+		pieces = new RaptorPiece[rbs.Length];
+
+		// transform
+		transformC = transform;
+		
+		// messages
+		OldMessage.instance.Send("enemy","RagdollSpawned",gameObject);
+		
+		// towable root
+		Towable towable = gameObject.AddComponent<Towable>();
+
+		// iterate through ragdoll pieces
+		RaptorPiece piece = null;
+		// Separate from i because the rigidbody named like this object is skipped.
+		int ip = 0;
+		TowableChild child = null;
+		for ( int i = 0; i < rbs.Length; i ++ ) {
+			
+			// skip parent
+			if ( rbs[i].name == name ) continue;
+			
+			// create and assign ragdoll piece
+			piece = rbs[i].gameObject.AddComponent<RaptorPiece>();
+			piece.ragdollController = this;
+			// Tagged so that ragdoll pieces do not count each other as ground.
+			piece.tag = "notground";
+			
+			// attach
+			child = rbs[i].gameObject.AddComponent<TowableChild>();
+			child.towable = towable;
+			
+			// create pointer array
+			pieces[ip++] = piece;
+		}
+		
+		// initialize raptor
+		SetRagdollEnabled(true);
+		
+		// shadow
+		BlobShadowFollow shadow = (BlobShadowFollow)Instantiate(GlobalGame.instance.prefabShadowRaptor,transformC.position,transformC.rotation);
+		shadow.target = transformC; 
+	}
+	
+	/// <summary>
+	/// Enabling gives each rigidbody the value in piece.velocity, so that field must hold the
+	/// velocity to inherit before this runs.
+	/// </summary>
+	public void SetRagdollEnabled(bool enable) {
+		// enable
+		foreach ( RaptorPiece piece in pieces ) {
+			if ( enable ) {
+				// allow collisions and physics
+				piece.rigidbodyC.detectCollisions = true;
+				piece.rigidbodyC.isKinematic = false;
+				
+				// inherit velocity
+				piece.rigidbodyC.velocity = piece.velocity;
+				
+				// inherit parent
+				ragdollRoot.transform.parent = null;
+				// The root is detached first, then this object is placed under it at its origin.
+				// This repeats per piece with the same result.
+				transformC.parent = ragdollRoot.transform;
+				transformC.localPosition = Vector3.zero;
+				
+				// make it catchable
+				piece.gameObject.AddComponent<Catchable>();
+			}
+			// disable
+			else {
+				// no collisions, no physics
+				piece.rigidbodyC.detectCollisions = false;
+				piece.rigidbodyC.isKinematic = true; 
+			}
+		}
+	}
+}
