@@ -117,13 +117,13 @@ public class GlobalScore : MonoBehaviour {
 
 	/// <summary>
 	/// Writes keys one by one; each key is assigned inline and then used as the records lookup.
-	/// "Longest Airtime" is loaded in NewGame but not written back here.
 	/// </summary>
 	public void SaveProfile(EvvivanProfile profile) {
 		string key = null;
 		profile.SetFloat((key = "Farthest Toss"), RuntimeServices.UnboxSingle(records[key]));
 		profile.SetFloat((key = "Farthest Jump"), RuntimeServices.UnboxSingle(records[key]));
 		profile.SetFloat((key = "Longest 2-Wheel"), RuntimeServices.UnboxSingle(records[key]));
+		profile.SetFloat((key = "Longest Airtime"), RuntimeServices.UnboxSingle(records[key]));
 		profile.SetFloat((key = "Farthest Jumpkill"), RuntimeServices.UnboxSingle(records[key]));
 		profile.SetFloat((key = "Total Jump Distance"), RuntimeServices.UnboxSingle(records[key]));
 		profile.SetInt((key = "Total Raptor Kills"), RuntimeServices.UnboxInt32(records[key]));
@@ -201,7 +201,7 @@ public class GlobalScore : MonoBehaviour {
 		scoreLevel = 0;
 		// The Protected "versionInfo" value mirrors scoreLevel through AddScore and is what
 		// SaveLeaderboards sends as the score.
-		Protected.instance.SetFloat("versionInfo", 0);
+		Protected.instance.SetInt("versionInfo", 0);
 	}
 
 	public void OnGUI() {

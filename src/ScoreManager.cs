@@ -159,11 +159,11 @@ public class ScoreManager : MonoBehaviour
         {
             this.keeper.Bonus("killer");
         }
-        if (this.keeper.scoresLevel.GetScoreForType("kill") > 20000)
+        if (this.keeper.scoresLevel.GetScoreForType("capture") > 200000)
         {
             this.keeper.Bonus("elite-exporter");
         }
-        else if (this.keeper.scoresLevel.GetScoreForType("kill") > 35000)
+        else if (this.keeper.scoresLevel.GetScoreForType("capture") > 35000)
         {
             this.keeper.Bonus("exporter");
         }
@@ -701,8 +701,8 @@ public class ScoreManager : MonoBehaviour
             // Shows the points the keeper recorded, which can differ from the points passed in.
             text = string.Format("{0}\n{1:#,0} points!", text, dataScoreEvent.points);
             this.ShowText(text);
+            return dataScoreEvent;
         }
-        return default(DataScoreEvent);
     }
 
     public void ShowText(string text)

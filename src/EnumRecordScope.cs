@@ -1,0 +1,5 @@
+/// <summary>
+/// The slot order of DataRecord.values.
+/// </summary>
+[System.Serializable]
+public enum EnumRecordScope { Level, Game, Global }

@@ -1,0 +1,2 @@
+[System.Serializable]
+public enum EnumRecordType { Int, Float, Time, Distance }

@@ -1,0 +1,2 @@
+[System.Serializable]
+public enum ScoreDisplayFormat { Default, Commas, Money, Time, Percent }
