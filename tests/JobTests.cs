@@ -266,4 +266,389 @@ public class JobTests : GameTest {
 		Assert.True(Play.Shows("Holy Pterosaur!"));
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Pteranodon Kills"));
 	}
+
+	[Fact]
+	public void Job13_Capture () {
+		YCar jeep = Play.Round();
+		GameObject catcher = Host.Find("Catcher");
+		RaptorController raptor = Play.Raptor();
+		raptor.transform.position = catcher.transform.position;
+		Host.Trigger(catcher, raptor.gameObject);
+		Host.Step();
+		RaptorRagdoll ragdoll = Play.All<RaptorRagdoll>().Single();
+		Assert.True(ragdoll.capturedAlive);
+		Host.Step();
+		GameObject piece = ragdoll.pieces[1].gameObject;
+		TowEnd end = new GameObject("Tow End").AddComponent<TowEnd>();
+		Towable towable = (Towable)ragdoll.GetComponent(typeof(Towable));
+		towable.connected = end;
+		end.connected.Add(towable);
+		Host.Trigger(catcher, piece);
+		Assert.True(Play.Shows("Live Specimen!\n"));
+		Assert.True(towable.dead);
+		Assert.Empty(end.connected);
+		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Raptors Caught"));
+		Assert.True(Play.Playing("catcher"));
+		float low = piece.transform.position.y;
+		Assert.True(Play.Until(() => piece.transform.position.y > low + 1, 3));
+		Assert.True(Play.Until(() => jeep.transform.Find("Driver").animation.IsPlaying("victory"), 5));
+		Assert.True(Play.Until(() => !piece, 10));
+
+		GameObject crate = Host.Find("Crate");
+		Host.Trigger(catcher, crate);
+		Assert.True(Play.Shows("Crate!\n"));
+		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Crates Caught"));
+		Assert.True(Play.Until(() => crate.transform.position.y > Level.terrainBase + 2, 2));
+		Assert.True(Play.Until(() => crate.renderer.material.color.r < 0.9f, 3));
+		Assert.True(Play.Until(() => !crate, 15));
+	}
+
+	[Fact]
+	public void Job14_Orbs () {
+		YCar jeep = Play.Round(20);
+		OrbManager orbs = OrbManager.instance;
+		Assert.Equal(3, orbs.collectibleEmitter.particleCount);
+		CollectibleOrb orb = (CollectibleOrb)Host.Find("Orb 0").GetComponent(typeof(CollectibleOrb));
+		Host.Trigger(orb.gameObject, jeep.gameObject);
+		Host.Step();
+		Assert.Equal(-20, orbs.collectibleEmitter.particles[orb.particleID].position.y);
+		Assert.True(Play.Playing("orbCollect"));
+		Assert.NotEmpty(Play.All<FadeAndDelete>());
+		Assert.True(Play.Shows("Orb 1/100\n800 points!"));
+		Assert.Equal(1, RecordKeeper.instance.GetValue("Orbs Picked Up"));
+
+		Assert.True(Play.Until(() => File.Exists("profile.txt"), 25));
+		Play.Round(keepProfile: true);
+		orbs = OrbManager.instance;
+		Assert.Equal(1, orbs.collectedEmitter.particleCount);
+		Assert.Equal(2, orbs.collectibleEmitter.particleCount);
+		Host.Trigger(Host.Find("Orb 0"), GameLevel.instance.playerCar.gameObject);
+		Assert.True(Play.Shows("Old Orb (1)"));
+	}
+
+	[Fact]
+	public void Job15_JeepDamage () {
+		YCar jeep = Play.Round();
+		JeepDamage damage = (JeepDamage)jeep.GetComponent(typeof(JeepDamage));
+		GameObject wall = Host.Find("Rock Wall");
+		Host.Collide(jeep.transform.Find("Bumper").gameObject, wall, 12);
+		Host.Collide(jeep.transform.Find("Damage Left").gameObject, wall, 20);
+		Host.Step();
+		Assert.Equal(new[] { true, false, false, false, false }, damage.broken);
+		Assert.Null(jeep.transform.Find("Left Door"));
+		Assert.True(Play.Playing("carHitBig"));
+		HingeJoint loose = Play.All<HingeJoint>().Single();
+		Assert.Same(jeep.rigidbody, loose.connectedBody);
+		Assert.True(Play.Shows("Broken Left Door!\n"));
+		Host.BreakJoint(loose, 5000);
+		Host.Step();
+		Assert.True(damage.gone[0]);
+		Assert.Equal(4, damage.CountRemaining());
+		Assert.True(Play.Shows("Destroyed Left Door!\n"));
+	}
+
+	[Fact]
+	public void Job16_Camera () {
+		YCar jeep = Play.Round();
+		Camera main = Camera.main;
+		SmoothFollow follow = (SmoothFollow)main.GetComponent(typeof(SmoothFollow));
+		Host.Run(4);
+		Assert.InRange(follow.distance, 5.9f, 6.1f);
+		Vector3 fromJeep = jeep.transform.InverseTransformPoint(main.transform.position);
+		Assert.True(fromJeep.z < -4 && fromJeep.y > 1);
+		Assert.True(Vector3.Angle(main.transform.forward, jeep.transform.position - main.transform.position) < 3);
+		Matrix4x4 view = Shader.GetGlobalMatrix("_ViewToWorld");
+		Assert.Equal(new Vector4(0, 0, 0, 1), view.GetColumn(3));
+		Assert.Equal((Vector4)main.transform.right, view.GetColumn(0));
+
+		TowChain chain = new GameObject("Tow Chain").AddComponent<TowChain>();
+		OldMessage.instance.Send("chain", "ChainDeploy", chain);
+		Host.Run(4);
+		Assert.InRange(follow.distance, 7.9f, 8.1f);
+		TowEnd end = chain.gameObject.AddComponent<TowEnd>();
+		end.towChain = chain;
+		Towable towable = (Towable)Play.Raptor().GetComponent(typeof(Towable));
+		end.connected.Add(towable);
+		OldMessage.instance.Send("chain", "ChainConnect", new MessageChainConnect(chain, end, towable));
+		Assert.True(Play.Playing("chainConnect"));
+		Host.Run(4);
+		Assert.InRange(follow.distance, 10.9f, 11.1f);
+		OldMessage.instance.Send("chain", "ChainBreak", chain);
+		Host.Run(4);
+		Assert.InRange(follow.distance, 5.9f, 6.1f);
+
+		CameraManager.instance.StartCameraEvent("Orbit", new CameraData(3, jeep.transform, null, false, 0, 9));
+		float distance = Vector3.Distance(main.transform.position, jeep.transform.position);
+		Vector3 before = Vector3.Scale(main.transform.position - jeep.transform.position, new Vector3(1, 0, 1));
+		Host.Run(1);
+		Assert.Equal(distance, Vector3.Distance(main.transform.position, jeep.transform.position), 1);
+		Assert.Equal(20, Vector3.Angle(before, Vector3.Scale(main.transform.position - jeep.transform.position, new Vector3(1, 0, 1))), 0);
+		CameraManager.instance.StartCameraEvent("Look", new CameraData(5, jeep.transform, null, false, 2, 10));
+		Vector3 dest = jeep.transform.position + jeep.transform.TransformDirection(new Vector3(0, 2, -5));
+		Assert.True(Play.Until(() => Vector3.Distance(main.transform.position, dest) < 0.1f, 3));
+	}
+
+	[Fact]
+	public void Job17_Time () {
+		YCar jeep = Play.Round();
+		GlobalTime time = GlobalTime.instance;
+		time.StartTimeEvent("Test", 0.5f, -1);
+		Assert.True(Play.Until(() => Time.timeScale < 0.55f, 3));
+		Host.Collide(jeep.gameObject, Play.Raptor().gameObject, 20);
+		Assert.True(Play.Until(() => Play.All<FeatherParticleCycles>().Length == 1, 1));
+		ParticleRenderer feathers = (ParticleRenderer)Play.All<FeatherParticleCycles>()[0].renderer;
+		Assert.Equal(0.2f, time.desiredTime);
+		Assert.True(Play.Until(() => Time.timeScale < 0.21f, 3));
+		Assert.Equal(70, feathers.uvAnimationCycles);
+		Assert.True(Play.Until(() => time.desiredTime == 0.5f, 7));
+		Assert.Equal(30, feathers.uvAnimationCycles);
+		time.EndTimeEvent("Test");
+		Assert.Equal(1, time.desiredTime);
+
+		time.scaleFixedTime = true;
+		time.StartTimeEvent("Slow", 0.25f, 30);
+		Host.Step();
+		Assert.Equal(0.25f, Time.timeScale, 2);
+		Assert.Equal(0.005f, Time.fixedDeltaTime, 3);
+		time.disableAfter = Time.time;
+		Host.Step();
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(0.02f, Time.fixedDeltaTime, 3);
+	}
+
+	[Fact]
+	public void Job18_Messaging () {
+		Play.Round(beforeStart: () => Global.instance.debug = true);
+		SmoothFollow follow = (SmoothFollow)Camera.main.GetComponent(typeof(SmoothFollow));
+		Host.Run(2);
+		OldMessage.instance.Send("gameloop", "GameOver", 0);
+		OldMessage.instance.StopListen("gameloop", CameraManager.instance.gameObject);
+		OldMessage.instance.Send("gameloop", "GameOver", true);
+		Host.Run(2);
+		Assert.InRange(follow.distance, 5.5f, 6.5f);
+		Assert.Equal("(Sending scores to server...)", Play.All<GameGUI>()[0].textRank);
+
+		EvvivanGameSummary.Show();
+		Host.Step();
+		int listeners = ((System.Collections.ArrayList)Messenger.instance.listeners["game"]).Count;
+		new MessageNewGame();
+		Host.Step();
+		Assert.Empty(Play.All<EvvivanGameSummary>());
+		new MessageNewLevel();
+		Assert.Equal(listeners - 1, ((System.Collections.ArrayList)Messenger.instance.listeners["game"]).Count);
+		Host.Step();
+		Assert.Contains("Messenger\nevvivan: 1\ngame: 3", Host.ScreenText);
+	}
+
+	[Fact]
+	public void Job19_Radar () {
+		YCar jeep = Play.Round();
+		RadarDisplay radar = GameLevel.instance.mainRadar;
+		RadarObject catcher = (RadarObject)Host.Find("Catcher").GetComponent(typeof(RadarObject));
+		Vector3 offset = Vector3.Scale(catcher.transform.position - jeep.transform.position, new Vector3(1, 0, 1));
+		Vector3 blip = radar.getBlipPosition(catcher) - radar.transform.position;
+		Assert.Equal(offset.magnitude / 100 * 0.5f, new Vector3(blip.x, 0, blip.z).magnitude, 3);
+		Assert.Equal(0.1f, blip.y, 3);
+		Assert.True(Vector3.Angle(offset, new Vector3(blip.x, 0, blip.z)) < 1);
+		Assert.Contains(Play.All<MeshRenderer>(), r => r.name == "Radar Blip(Clone)" && r.transform.position == radar.getBlipPosition(catcher));
+
+		jeep.transform.rotation = Quaternion.Euler(0, 90, 0);
+		Host.Step();
+		offset = Vector3.Scale(catcher.transform.position - jeep.transform.position, new Vector3(1, 0, 1));
+		blip = radar.getBlipPosition(catcher) - radar.transform.position;
+		Assert.True(Vector3.Angle(Quaternion.Euler(0, -90, 0) * offset, new Vector3(blip.x, 0, blip.z)) < 1);
+		RadarObject pteranodon = (RadarObject)Play.All<PteranodonController>()[0].GetComponent(typeof(RadarObject));
+		Vector3 rim = radar.getBlipPosition(pteranodon) - radar.transform.position;
+		Assert.Equal(0.5f, new Vector3(rim.x, 0, rim.z).magnitude, 3);
+
+		int blips = Play.All<MeshRenderer>().Count(r => r.name == "Radar Blip(Clone)");
+		catcher.enabled = false;
+		Host.Step();
+		Assert.Equal(blips - 1, Play.All<MeshRenderer>().Count(r => r.name == "Radar Blip(Clone)"));
+		catcher.enabled = true;
+		Assert.Equal(blips, Play.All<MeshRenderer>().Count(r => r.name == "Radar Blip(Clone)"));
+	}
+
+	[Fact]
+	public void Job20_Proximity () {
+		YCar jeep = Play.Round();
+		MonoBehaviour[] tracked = (MonoBehaviour[])ActiveManager.instance.track.ToBuiltin(typeof(MonoBehaviour));
+		ProximityEnabler waterfall = tracked.OfType<ProximityEnabler>().Single();
+		ProximityGameObject ruins = tracked.OfType<ProximityGameObject>().Single();
+		ProximityHierarchy nest = tracked.OfType<ProximityHierarchy>().Single();
+		Catcher catcher = tracked.OfType<Catcher>().Single();
+		Host.Run(2);
+		Assert.False(waterfall.renderer.enabled);
+		Assert.False(waterfall.audio.enabled);
+		Assert.False(ruins.gameObjectsToEnable[0].active);
+		Assert.False(nest.gameObject.active);
+		Assert.True(catcher.enabled);
+		Assert.Equal(3, Play.All<RaptorController>().Length);
+
+		jeep.transform.position = new Vector3(60, Level.terrainBase + 1, 360);
+		Host.Run(2);
+		Assert.True(waterfall.renderer.enabled);
+		Assert.True(waterfall.audio.enabled);
+		Assert.Contains(Play.All<RaptorController>(), r => Vector3.Distance(r.transform.position, new Vector3(60, Level.terrainBase, 350)) < 15);
+		Assert.False(catcher.enabled);
+		Assert.All(Play.All<RaptorController>().Where(r => r.transform.position.z < 200), r => Assert.False(r.enabled));
+
+		jeep.transform.position = new Vector3(370, Level.terrainBase + 1, 370);
+		Host.Run(2);
+		Assert.True(ruins.gameObjectsToEnable[0].active);
+		Assert.True(nest.gameObject.active);
+		Assert.True(nest.transform.Find("Nest Eggs").gameObject.active);
+		Assert.False(waterfall.renderer.enabled);
+	}
+
+	[Fact]
+	public void Job21_Sound () {
+		YCar jeep = Play.Round();
+		GlobalSound sound = GlobalSound.instance;
+		sound.EnemyFall(10 * 10, jeep.transform);
+		sound.EnemyFall(10 * 10, jeep.transform);
+		sound.EnemyFall(40 * 40, jeep.transform);
+		sound.EnemyFall(2 * 2, jeep.transform);
+		Assert.Single(Play.All<AudioSource>().Where(s => s.clip && s.clip.name == "enemyFall"));
+		Assert.Single(Play.All<AudioSource>().Where(s => s.clip && s.clip.name == "enemyFallBig"));
+		// The gate lasts 1.8 times the length of the sound's own clip, the car spawn clip by now.
+		Host.Run(2.5f);
+		sound.EnemyFall(10 * 10, jeep.transform);
+		Assert.False(Play.Playing("enemyFall"));
+		Host.Run(0.3f);
+		sound.EnemyFall(10 * 10, jeep.transform);
+		Assert.True(Play.Playing("enemyFall"));
+		sound.CarHit(10 * 10, jeep);
+		sound.CarHit(30 * 30, jeep);
+		sound.CarHit(50 * 50, jeep);
+		Assert.True(Play.Playing("carHitSmall") && Play.Playing("carHit") && !Play.Playing("carHitBig"));
+		Assert.True(sound.chainDragLoop.isPlaying);
+		Assert.Equal(0, sound.chainDragLoop.volume);
+		Host.SetAxis("Speed", 1);
+		Host.Run(2);
+		Assert.True(jeep.audio.pitch > 1.3f);
+		Assert.True(((EngineSound)jeep.GetComponent(typeof(EngineSound))).dirtLoop.volume > 0);
+
+		jeep = Play.Round(beforeStart: () => Global.instance.muteSound = true);
+		Assert.False(GlobalSound.instance.enabled);
+		Assert.True(GlobalSound.instance.enemyKilled[0] == null);
+		Assert.Null(jeep.GetComponent(typeof(EngineSound)));
+		Assert.Null(jeep.audio);
+		GlobalSound.instance.EnemyFall(10 * 10, jeep.transform);
+		Assert.False(Play.Playing("enemyFall"));
+	}
+
+	[Fact]
+	public void Job22_ProtectedValues () {
+		Play.Load();
+		Protected values = Protected.instance;
+		values.SetFloat("speed", 1.5f);
+		Assert.Equal(3.75f, values.AddToFloat("speed", 2.25f));
+		Assert.Equal(3.75f, values.GetFloat("speed"));
+		Assert.Equal(7, values.AddToInt("count", 7));
+		Assert.Equal(12, values.AddToInt("count", 5));
+		Assert.DoesNotContain("12", (string)values.hashInts["count"]);
+		Assert.Equal("12", Protected.Decrypt((string)values.hashInts["count"]));
+		Assert.Equal(0, values.GetInt("unknown"));
+	}
+
+	[Fact]
+	public void Job23_OlderScorerAndLeaderboard () {
+		File.WriteAllText("profile.txt", "f\tFarthest Jump\t60\ni\tTotal Score\t1000\n");
+		Play.Round(keepProfile: true);
+		GlobalScore score = GlobalScore.instance;
+		score.NewGame();
+		Assert.Equal(60f, score.records["Farthest Jump"]);
+		Assert.Equal(1000, score.scoreTotal);
+		Host.Run(1.5f);
+		OldMessage.instance.Send("stunt", "StuntJump", new MessageStuntJump(1.2f, 45, false, false));
+		Assert.Equal(1250, score.scoreLevel);
+		Assert.Equal(1250, Protected.instance.GetInt("versionInfo"));
+		Host.Step();
+		Assert.Equal(2, Host.ScreenText.Split('\n').Count(line => line == "1x Stunt"));
+		Assert.True(Play.Shows("45.0m Jump!\n1,250 points!", 8));
+		score.CalculateBonuses();
+		Assert.Empty(score.postBonus);
+		EvvivanProfile profile = Evvivan.instance.profile;
+		Evvivan.instance.SaveProfile();
+		Assert.Equal(2250, profile.GetInt("Total Score", 0));
+		Assert.Equal(1.2f, profile.GetFloat("Longest Airtime", 0));
+
+		GameGUI gui = Play.All<GameGUI>()[0];
+		gui.StartCoroutine(gui.SendScores());
+		Host.Step();
+		Assert.Matches(@"^Daily Rank: \d+  \|  All-Time Rank: \d+$", gui.textRank);
+		EvvivanServer.reachable = false;
+		gui.StartCoroutine(gui.SendScores());
+		Host.Step();
+		Assert.Equal("(Connection error.)", gui.textRank);
+	}
+
+	[Fact]
+	public void Job24_LevelHelpers () {
+		TextWriter console = System.Console.Out;
+		var log = new StringWriter();
+		System.Console.SetOut(log);
+		string name = SystemInfo.graphicsDeviceName, vendor = SystemInfo.graphicsDeviceVendor;
+		SystemInfo.graphicsDeviceName = "NVIDIA GeForce FX 5200";
+		SystemInfo.graphicsDeviceVendor = "NVIDIA Corporation";
+		try {
+			Play.Load();
+		}
+		finally {
+			SystemInfo.graphicsDeviceName = name;
+			SystemInfo.graphicsDeviceVendor = vendor;
+		}
+		Terrain terrain = Terrain.activeTerrain;
+		Assert.Equal(1000, terrain.treeDistance);
+		Assert.Equal(0, terrain.detailObjectDistance);
+		Assert.Equal(15, terrain.heightmapPixelError);
+		Assert.False(((GlowEffect)GameLevel.instance.gameCameras[0].GetComponent(typeof(GlowEffect))).enabled);
+		Assert.Contains("Slow NVIDIA card detected", log.ToString());
+		Assert.DoesNotContain("Missing References", log.ToString());
+
+		Assert.Equal(GUI.skin.button.name, GlobalGUI.instance.styleButtonLeft.name);
+		Assert.Equal(TextAnchor.UpperLeft, GlobalGUI.instance.styleButtonLeftDisabled.alignment);
+		Assert.Equal(Color.gray, GlobalGUI.instance.styleButtonLeftDisabled.normal.textColor);
+		Assert.Equal(TextAnchor.MiddleRight, GlobalGUI.instance.styleLabelRight.alignment);
+
+		Assert.Equal((1 << 10) | (1 << 14), Layers.CreateInclusiveMask(new[] { Layers.terrain, Layers.trees }).value);
+		Assert.Equal(~(1 << 12), Layers.CreateExclusiveMask(new[] { Layers.jeep }).value);
+		Component[] places = { Host.Find("Orb 2").transform, Host.Find("Catcher").transform, Host.Find("Orb 0").transform };
+		System.Array.Sort(places, new NameComparer());
+		Assert.Equal(new[] { "Catcher", "Orb 0", "Orb 2" }, places.Select(c => c.name));
+
+		YCar jeep = Play.Round();
+		System.Console.SetOut(log);
+		GameObject catcher = Host.Find("Catcher"), crate = Host.Find("Crate"), wall = Host.Find("Rock Wall");
+		TriggerTracker tracker = (TriggerTracker)catcher.GetComponent(typeof(TriggerTracker));
+		Host.Trigger(catcher, crate);
+		Host.Trigger(catcher, Host.Find("Orb 1"));
+		Host.Collide(crate, wall, 3);
+		Host.Collide(jeep.gameObject, wall, 8);
+		Host.Step();
+		Assert.Equal(1, tracker.GetCount());
+		Assert.Contains("Crate reports collision with Rock Wall", log.ToString());
+		Assert.Single(Play.All<ParticleEmitter>().Where(p => p.name == "Jeep Hit Particles(Clone)"));
+		Host.Trigger(catcher, crate);
+		Host.TriggerExit(catcher, crate);
+		Host.Step();
+		Assert.Equal(1, tracker.GetCount());
+		Host.Trigger(Host.Find("Orb 0"), jeep.gameObject);
+		Host.Step();
+		FadeAndDelete flash = Play.All<FadeAndDelete>().Single();
+		Assert.True(Play.Until(() => flash.renderer.material.color.a < 0.9f, 0.2f));
+		Assert.True(Play.Until(() => !flash, 1));
+
+		var node = new SplineNode(Vector3.one, Quaternion.identity, 2, Vector2.one);
+		var copy = new SplineNode(node);
+		copy.Time = 3;
+		Assert.Equal(2, node.Time);
+		Assert.Equal(Vector3.one, copy.Point);
+		var logRow = new DataScoreLog { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
+		Assert.Equal("1.5*2*3*kill*car*1000*12.25", logRow.GetString());
+		var raptorRow = new DataRaptorScoreEvent { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
+		Assert.Equal("1.5-2-3-kill-car-1000-12.25", raptorRow.getString());
+		System.Console.SetOut(console);
+	}
 }

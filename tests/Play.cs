@@ -22,18 +22,19 @@ public abstract class GameTest : IDisposable {
 /// it, and frames run until something shows.
 /// </summary>
 static class Play {
-	public static void Load (bool keepProfile = false, bool skipIntro = false) {
+	public static void Load (bool keepProfile = false, bool skipIntro = false, Action beforeStart = null) {
 		Host.Reset();
 		if (!keepProfile) File.Delete("profile.txt");
 		GlobalGame.skipIntro = skipIntro;
 		EvvivanServer.reachable = true;
 		Level.Load();
+		if (beforeStart != null) beforeStart();
 		Host.Step();
 	}
 
 	// A round started from the title screen, with the jeep on the map.
-	public static YCar Round (float gameLength = 300) {
-		Load();
+	public static YCar Round (float gameLength = 300, bool keepProfile = false, Action beforeStart = null) {
+		Load(keepProfile, false, beforeStart);
 		GameLevel.instance.gameLength = gameLength;
 		Assert.True(Host.Click("Play!"));
 		Assert.True(Until(() => GameLevel.instance.playerCar != null, 1));

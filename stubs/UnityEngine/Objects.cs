@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        [NonSerialized] internal bool destroyed;
+        [NonSerialized] internal bool destroyed, doomed;
         [NonSerialized] readonly int id = ++nextId;
         [NonSerialized] string objectName = "";
 

@@ -41,7 +41,9 @@ namespace UnityEngine
         internal static int frame;
 
         internal static bool InScene(GameObject g) => !g.destroyed && g.activeSelf && !g.IsAsset;
-        static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabledFlag && b.awoken && InScene(b.go);
+        // What is to be destroyed at the end of the frame gets no more calls.
+        static bool Runs(MonoBehaviour b) => !b.destroyed && !b.doomed && b.enabledFlag && b.awoken && InScene(b.go) && !Doomed(b.go.transform);
+        static bool Doomed(Transform t) => t != null && (t.go.doomed || Doomed(t.p));
 
         internal static void Reset()
         {
@@ -179,7 +181,9 @@ namespace UnityEngine
         // ---- destruction ----
         internal static void Destroy(Object o, float delay)
         {
-            if (Object.Alive(o)) destroyAt.Add(new KeyValuePair<Object, float>(o, delay > 0 ? Time.time + delay : float.NegativeInfinity));
+            if (!Object.Alive(o)) return;
+            destroyAt.Add(new KeyValuePair<Object, float>(o, delay > 0 ? Time.time + delay : float.NegativeInfinity));
+            o.doomed |= delay <= 0;
         }
 
         internal static void DestroyNow(Object o)
