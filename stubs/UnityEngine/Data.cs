@@ -40,7 +40,6 @@ namespace UnityEngine
                 owned = false;
             }
         }
-        public Material sharedMaterial { get => shared; set => material = value; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -203,7 +202,6 @@ namespace UnityEngine
         List<string> queued = new List<string>();
 
         public AnimationState this[string name] => states.Find(s => s.name == name);
-        public bool isPlaying => states.Exists(s => s.enabled);
         public bool IsPlaying(string name) => this[name] != null && this[name].enabled;
 
         public void AddClip(AnimationClip clip, string newName) => states.Add(new AnimationState { name = newName, clip = clip });
@@ -272,7 +270,6 @@ namespace UnityEngine
         public bool isPlaying => playing && clip;
 
         public void Play() => playing = true;
-        public void Stop() => playing = false;
 
         // As in the engine: a temporary object with its own source, removed when the clip is over.
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1);
@@ -368,11 +365,10 @@ namespace UnityEngine
     // A web request: it carries a text or an error and is done once answered.
     public class WWW
     {
-        public readonly string url;
         public string text = "";
         public string error;
         public bool isDone;
-        public WWW(string url) { this.url = url; }
+        public WWW(string url) { }
         public void Answer(string text, string error)
         {
             this.text = text ?? "";

@@ -93,7 +93,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-        public Component[] GetComponents(Type type) => Typed(type, components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)));
 
         public Component GetComponentInChildren(Type type)
         {
@@ -155,7 +154,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
         public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
         public Component[] GetComponentsInChildren(Type type) => go.GetComponentsInChildren(type);
         public T[] GetComponentsInChildren<T>() where T : Component => go.GetComponentsInChildren<T>();
@@ -225,8 +223,6 @@ namespace UnityEngine
             }
         }
         public Transform root => p == null ? this : p.root;
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
         public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         // A name finds a direct child; "a/b" walks down the path.

@@ -42,8 +42,6 @@ namespace UnityEngine
             AddForce(f, ForceMode.Force);
             torque += Vector3.Cross(position - worldCenterOfMass, f);
         }
-        public void AddTorque(Vector3 t) => torque += t;
-        public void AddRelativeTorque(Vector3 t) => torque += transform.TransformDirection(t);
         public bool IsSleeping() => stillTime > 0.5f;
 
         internal void Integrate(float dt)
@@ -123,13 +121,11 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Collider thisCollider;
-        public Collider otherCollider;
         public Vector3 point;
         public Vector3 normal;
-        internal ContactPoint(Collider thisCollider, Collider otherCollider, Vector3 point, Vector3 normal)
+        internal ContactPoint(Collider thisCollider, Vector3 point, Vector3 normal)
         {
             this.thisCollider = thisCollider;
-            this.otherCollider = otherCollider;
             this.point = point;
             this.normal = normal;
         }

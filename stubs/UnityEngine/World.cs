@@ -537,8 +537,8 @@ namespace UnityEngine
             Vector3 dir = b.transform.position - a.transform.position;
             dir = dir.sqrMagnitude > 1e-8f ? dir.normalized : a.transform.forward;
             Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
-            Deliver(message, ca, a, new Collision(cb, b, dir * speed, new ContactPoint(ca, cb, point, -dir)));
-            Deliver(message, cb, b, new Collision(ca, a, -dir * speed, new ContactPoint(cb, ca, point, dir)));
+            Deliver(message, ca, a, new Collision(cb, b, dir * speed, new ContactPoint(ca, point, -dir)));
+            Deliver(message, cb, b, new Collision(ca, a, -dir * speed, new ContactPoint(cb, point, dir)));
         }
 
         static void TriggerContact(string message, GameObject trigger, GameObject other)
