@@ -194,7 +194,7 @@ public class JobTests : GameTest {
 			Assert.Equal(Terrain.activeTerrain.SampleHeight(raptor.transform.position), raptor.transform.position.y, 2);
 			Assert.Contains(Play.All<BlobShadowFollow>(), shadow => shadow.target == raptor.transform);
 		}
-		Assert.Single(EnemyManager.instance.GetNeighbors(raptors[0]).Where(r => r != null));
+		Assert.Single(EnemyManager.instance.GetNeighbors(raptors[0]), r => r != null);
 		float before = raptors.Min(r => Vector3.Distance(r.transform.position, jeep.transform.position));
 		Host.Run(3);
 		Assert.True(raptors.Min(r => Vector3.Distance(r.transform.position, jeep.transform.position)) > before + 5);
@@ -209,6 +209,8 @@ public class JobTests : GameTest {
 		YCar jeep = Play.Round();
 		RaptorController raptor = Play.Raptor();
 		Host.Step();
+		// The pose the animation gave the body.
+		raptor.transform.Find("Tail").localPosition += new Vector3(0.3f, 0.1f, 0);
 		Vector3 tail = raptor.transform.Find("Tail").localPosition;
 		Vector3 place = raptor.transform.position;
 		Host.Collide(jeep.gameObject, raptor.gameObject, 20);
@@ -509,8 +511,8 @@ public class JobTests : GameTest {
 		sound.EnemyFall(10 * 10, jeep.transform);
 		sound.EnemyFall(40 * 40, jeep.transform);
 		sound.EnemyFall(2 * 2, jeep.transform);
-		Assert.Single(Play.All<AudioSource>().Where(s => s.clip && s.clip.name == "enemyFall"));
-		Assert.Single(Play.All<AudioSource>().Where(s => s.clip && s.clip.name == "enemyFallBig"));
+		Assert.Single(Play.All<AudioSource>(), s => s.clip && s.clip.name == "enemyFall");
+		Assert.Single(Play.All<AudioSource>(), s => s.clip && s.clip.name == "enemyFallBig");
 		// The gate lasts 1.8 times the length of the sound's own clip, the car spawn clip by now.
 		Host.Run(2.5f);
 		sound.EnemyFall(10 * 10, jeep.transform);
@@ -629,7 +631,7 @@ public class JobTests : GameTest {
 		Host.Step();
 		Assert.Equal(1, tracker.GetCount());
 		Assert.Contains("Crate reports collision with Rock Wall", log.ToString());
-		Assert.Single(Play.All<ParticleEmitter>().Where(p => p.name == "Jeep Hit Particles(Clone)"));
+		Assert.Single(Play.All<ParticleEmitter>(), p => p.name == "Jeep Hit Particles(Clone)");
 		Host.Trigger(catcher, crate);
 		Host.TriggerExit(catcher, crate);
 		Host.Step();
