@@ -366,9 +366,11 @@ public static class Level {
 		JeepSuspensionAnimator suspension = root.AddComponent<JeepSuspensionAnimator>();
 		Transform frame = Make("Suspension", root.transform).transform;
 		int n = 0;
-		foreach (FieldInfo field in typeof(JeepSuspensionAnimator).GetFields())
-			if (field.FieldType == typeof(Transform))
-				field.SetValue(suspension, Make(field.Name, new Vector3(n % 3 - 1, 0.1f * (n / 3), (n++ % 5) - 2), frame).transform);
+		foreach (FieldInfo field in typeof(JeepSuspensionAnimator).GetFields()) {
+			if (field.FieldType != typeof(Transform)) continue;
+			field.SetValue(suspension, Make(field.Name, new Vector3(n % 3 - 1, 0.1f * n, n % 5 - 2), frame).transform);
+			n++;
+		}
 		suspension.frontLeftWheelTarget = wheels[0].transform;
 		suspension.frontRightWheelTarget = wheels[1].transform;
 		suspension.rearLeftWheelTarget = wheels[2].transform;

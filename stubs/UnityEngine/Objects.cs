@@ -124,9 +124,7 @@ namespace UnityEngine
             return a as Component[] ?? list.ToArray();
         }
 
-        public void SendMessage(string methodName) => World.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => World.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => World.SendMessage(this, methodName, value, true, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => World.SendMessage(this, methodName, value, options);
 
         public Rigidbody rigidbody => (Rigidbody)GetComponent(typeof(Rigidbody));
         public Collider collider => (Collider)GetComponent(typeof(Collider));

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -109,12 +108,12 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void SendMessage(GameObject go, string name, object value, bool hasArg, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string name, object value, SendMessageOptions options)
         {
             if (!InScene(go)) return;
             bool received = false;
             foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour b && !b.destroyed) received |= Call(b, name, value, hasArg);
+                if (c is MonoBehaviour b && !b.destroyed) received |= Call(b, name, value, true);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
         }
@@ -299,7 +298,7 @@ namespace UnityEngine
 
         static bool Serialized(FieldInfo f, bool engine) =>
             !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && !f.IsStatic
-            && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType, engine);
+            && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
 
         // The engine's loading never leaves a serialized array, list, string or plain class empty.
         static void FillSerialized(MonoBehaviour b)
@@ -315,10 +314,10 @@ namespace UnityEngine
                 }
         }
 
-        static bool Serializable(Type t, bool engine)
+        static bool Serializable(Type t)
         {
-            if (t.IsArray) return Serializable(t.GetElementType(), engine);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], engine);
+            if (t.IsArray) return Serializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
