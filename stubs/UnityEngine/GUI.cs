@@ -102,9 +102,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Label(Rect position, string text) => Text(text);
         public static void Label(Rect position, GUIContent content, GUIStyle style) => Text(content.text);
-        public static void Box(Rect position, string text) => Text(text);
         public static bool Button(Rect position, string text) => Pressed(text);
     }
 
