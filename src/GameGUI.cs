@@ -47,7 +47,10 @@ public class GameGUI : MonoBehaviour
 			GameLevel.instance.StartCoroutine(GameLevel.instance.PlayGame());
 		}
 		else
+		{
 			show=0;
+			StartCoroutine(FadeIn());
+		}
 	}
 
 	public IEnumerator GameOver()

@@ -633,7 +633,7 @@ public class GlobalScore : MonoBehaviour {
 			var comingFrom = (TowableChild)message.killedBy.GetComponent(typeof(TowableChild));
 			// Adds 200 points per metre when the killing piece was thrown less than 5 s ago from
 			// more than 5 m away.
-			if ((bool)(UnityEngine.Object)comingFrom && Time.time - comingFrom.towable.thrownTime < 5) {
+			if ((bool)(UnityEngine.Object)comingFrom && comingFrom.towable.thrownTime > 0 && Time.time - comingFrom.towable.thrownTime < 5) {
 				var distance = Vector3.Distance(comingFrom.towable.thrownFrom, comingFrom.towable.transform.position);
 				if (distance > 5) {
 					score += (int)(distance * 200);

@@ -124,14 +124,11 @@ public static class Level {
 		Render(rockWall, blank);
 		rockWall.AddComponent<WorldCollision>().jeepHitParticles = jeepHitParticles;
 
-		GameObject[] map = new GameObject[] {
+		List<GameObject> map = new List<GameObject> {
 			PlaceMarker("Jeep Spawn A", new Vector3(200, terrainBase + 1, 60), "spawnjeep"),
 			PlaceMarker("Jeep Spawn B", new Vector3(194, terrainBase + 1, 60), "spawnjeep"),
 			PlaceCatcher(new Vector3(260, terrainBase, 70), blank),
 			PlaceCrate(new Vector3(252, terrainBase + 0.5f, 64), blank),
-			PlaceOrb(0, new Vector3(200, terrainBase + 1, 85)),
-			PlaceOrb(1, new Vector3(120, terrainBase + 1, 200)),
-			PlaceOrb(2, new Vector3(300, terrainBase + 1, 320)),
 			PlaceRaptorSpawn(new Vector3(230, terrainBase, 110)),
 			PlaceRaptorSpawn(new Vector3(170, terrainBase, 120)),
 			PlaceRaptorSpawn(new Vector3(222, terrainBase, 100)),
@@ -141,6 +138,11 @@ public static class Level {
 			PlaceRuins(new Vector3(330, terrainBase, 330), blank),
 			PlaceNest(new Vector3(380, terrainBase, 380), blank),
 		};
+		// The 100 orbs, on a 10 by 10 grid over the map, a metre above the ground.
+		for (int id = 0; id < 100; id++) {
+			Vector3 place = new Vector3(20 + 40 * (id % 10), 0, 20 + 40 * (id / 10));
+			map.Add(PlaceOrb(id, place + Vector3.up * (terrain.SampleHeight(place) + 1)));
+		}
 
 		// ---- cameras, the level and its GUI ----
 		GameObject introCamera = Make("Intro Camera", null);

@@ -646,7 +646,7 @@ public class ScoreManager : MonoBehaviour
         var towableChild = (TowableChild)message.killedBy.GetComponent(typeof(TowableChild));
         // Kills by something thrown within the last 5 s from more than 5 m away add 200 per meter,
         // so 12 m adds 2400.
-        if (towableChild && Time.time - towableChild.towable.thrownTime < 5f)
+        if (towableChild && towableChild.towable.thrownTime > 0 && Time.time - towableChild.towable.thrownTime < 5f)
         {
             var throwDistance = Vector3.Distance(towableChild.towable.thrownFrom, towableChild.towable.transform.position);
             if (throwDistance > 5f)

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public static class TransformUtility {
 	/// <summary>
-	/// Gives "to" the local position and rotation of "from", and each child of "to" those of the
+	/// Gives "to" the world position and rotation of "from", and each child of "to" those of the
 	/// child of "from" with the same name, all the way down.
 	/// </summary>
 	public static void CopyTransformsRecurse (Transform from, Transform to) {
-		to.localPosition = from.localPosition;
-		to.localRotation = from.localRotation;
+		to.position = from.position;
+		to.rotation = from.rotation;
 		foreach (Transform child in to) {
 			Transform source = from.Find(child.name);
 			if (source != null)

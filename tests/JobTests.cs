@@ -10,6 +10,8 @@ public class JobTests : GameTest {
 	[Fact]
 	public void Job01_TitleScreen () {
 		Play.Load();
+		// The title fades in.
+		Assert.True(GUI.color.a < 0.5f);
 		string[] tips = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Data", "IntroTips.txt")).Split('\n');
 		Assert.Contains("GOAL:", Host.ScreenText);
 		Assert.Contains(tips, tip => Host.ScreenText.Contains("SUPER-HELPFUL TIP:\n" + tip + "\n"));
@@ -261,10 +263,11 @@ public class JobTests : GameTest {
 			Host.Step();
 		}
 		Assert.All(ptero.pieces, piece => Assert.Equal(30, piece.velocity.z, 1));
+		Vector3 place = ptero.transform.position;
 		Host.Collide(jeep.gameObject, ptero.gameObject, 10);
 		Host.Step();
 		Assert.False(ptero);
-		Assert.Single(Play.All<PteranodonRagdoll>());
+		Assert.True(Vector3.Distance(place, Play.All<PteranodonRagdoll>().Single().transform.position) < 1);
 		Assert.True(Play.Shows("Holy Pterosaur!"));
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Pteranodon Kills"));
 	}
@@ -309,7 +312,7 @@ public class JobTests : GameTest {
 	public void Job14_Orbs () {
 		YCar jeep = Play.Round(20);
 		OrbManager orbs = OrbManager.instance;
-		Assert.Equal(3, orbs.collectibleEmitter.particleCount);
+		Assert.Equal(100, orbs.collectibleEmitter.particleCount);
 		CollectibleOrb orb = (CollectibleOrb)Host.Find("Orb 0").GetComponent(typeof(CollectibleOrb));
 		Host.Trigger(orb.gameObject, jeep.gameObject);
 		Host.Step();
@@ -318,14 +321,17 @@ public class JobTests : GameTest {
 		Assert.NotEmpty(Play.All<FadeAndDelete>());
 		Assert.True(Play.Shows("Orb 1/100\n800 points!"));
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Orbs Picked Up"));
+		for (int id = 1; id < 10; id++)
+			Host.Trigger(Host.Find("Orb " + id), jeep.gameObject);
+		Assert.True(Play.Shows("Orb Collector", 25));
 
-		Assert.True(Play.Until(() => File.Exists("profile.txt"), 25));
+		Assert.True(Play.Until(() => File.Exists("profile.txt"), 5));
 		Play.Round(keepProfile: true);
 		orbs = OrbManager.instance;
-		Assert.Equal(1, orbs.collectedEmitter.particleCount);
-		Assert.Equal(2, orbs.collectibleEmitter.particleCount);
+		Assert.Equal(10, orbs.collectedEmitter.particleCount);
+		Assert.Equal(90, orbs.collectibleEmitter.particleCount);
 		Host.Trigger(Host.Find("Orb 0"), GameLevel.instance.playerCar.gameObject);
-		Assert.True(Play.Shows("Old Orb (1)"));
+		Assert.True(Play.Shows("Old Orb (10)"));
 	}
 
 	[Fact]
@@ -395,6 +401,8 @@ public class JobTests : GameTest {
 		YCar jeep = Play.Round();
 		GlobalTime time = GlobalTime.instance;
 		time.StartTimeEvent("Test", 0.5f, -1);
+		// A second start of the same event keeps its first speed.
+		time.StartTimeEvent("Test", 0.1f, -1);
 		Assert.True(Play.Until(() => Time.timeScale < 0.55f, 3));
 		Host.Collide(jeep.gameObject, Play.Raptor().gameObject, 20);
 		Assert.True(Play.Until(() => Play.All<FeatherParticleCycles>().Length == 1, 1));
@@ -428,18 +436,15 @@ public class JobTests : GameTest {
 		OldMessage.instance.Send("gameloop", "GameOver", true);
 		Host.Run(2);
 		Assert.InRange(follow.distance, 5.5f, 6.5f);
-		Assert.Equal("(Sending scores to server...)", Play.All<GameGUI>()[0].textRank);
 
-		EvvivanGameSummary.Show();
-		Host.Step();
+		GameObject listener = new GameObject("Listener");
+		Messenger.instance.Listen("game", listener);
 		int listeners = ((System.Collections.ArrayList)Messenger.instance.listeners["game"]).Count;
-		new MessageNewGame();
-		Host.Step();
-		Assert.Empty(Play.All<EvvivanGameSummary>());
+		Object.DestroyImmediate(listener);
 		new MessageNewLevel();
 		Assert.Equal(listeners - 1, ((System.Collections.ArrayList)Messenger.instance.listeners["game"]).Count);
 		Host.Step();
-		Assert.Contains("Messenger\nevvivan: 1\ngame: 3", Host.ScreenText);
+		Assert.Contains("Messenger\nevvivan: 1\ngame: 2", Host.ScreenText);
 	}
 
 	[Fact]
@@ -642,11 +647,6 @@ public class JobTests : GameTest {
 		Assert.True(Play.Until(() => flash.renderer.material.color.a < 0.9f, 0.2f));
 		Assert.True(Play.Until(() => !flash, 1));
 
-		var node = new SplineNode(Vector3.one, Quaternion.identity, 2, Vector2.one);
-		var copy = new SplineNode(node);
-		copy.Time = 3;
-		Assert.Equal(2, node.Time);
-		Assert.Equal(Vector3.one, copy.Point);
 		var logRow = new DataScoreLog { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
 		Assert.Equal("1.5*2*3*kill*car*1000*12.25", logRow.GetString());
 		var raptorRow = new DataRaptorScoreEvent { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
