@@ -484,10 +484,9 @@ public static class Level {
 		return catcherObject;
 	}
 
-	// It rests without gravity: nothing here holds a body up off the ground.
 	static GameObject PlaceCrate (Vector3 position, Material blank) {
 		GameObject crate = Make("Crate", position, null);
-		crate.AddComponent<Rigidbody>().useGravity = false;
+		crate.AddComponent<Rigidbody>();
 		crate.AddComponent<Collider>();
 		Render(crate, blank);
 		Catchable catchable = crate.AddComponent<Catchable>();

@@ -238,12 +238,10 @@ public class JobTests : GameTest {
 		Host.ControllerHit(raptor.gameObject, jeep.gameObject);
 		Assert.True(Play.Shows("Roadkill!\n800 points!", 2));
 		Assert.Equal(1, Time.timeScale);
-		Assert.True(Play.Shows("Flying Raptor!", 4));
 		RaptorRagdoll ragdoll = Play.All<RaptorRagdoll>().Single();
-		Assert.True(Play.Until(() => {
-			Host.CollideStay(ragdoll.pieces[0].gameObject, Terrain.activeTerrain.gameObject);
-			return RecordKeeper.instance.GetValue("Total Raptor Airtime") > 2;
-		}, 1));
+		foreach (RaptorPiece piece in ragdoll.pieces) piece.rigidbodyC.velocity = Vector3.up * 15;
+		Assert.True(Play.Shows("Flying Raptor!", 4));
+		Assert.True(Play.Until(() => RecordKeeper.instance.GetValue("Total Raptor Airtime") > 2, 2));
 		Assert.True(Play.Shows("s Flight!"));
 	}
 

@@ -266,6 +266,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
+        public bool playOnAwake = true;
         [NonSerialized] bool playing;
         public bool isPlaying => playing && clip;
 

@@ -1,5 +1,6 @@
 // Stand-in for the game engine's physics (namespace UnityEngine), kept plain: rigidbodies integrate forces,
-// gravity and drag; rays hit only the active terrain; contacts are never detected, the host delivers them.
+// gravity and drag and rest on the active terrain; rays hit only the terrain; the ground is the one contact
+// found here, the host delivers the others.
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +22,7 @@ namespace UnityEngine
         public Vector3 inertiaTensor = Vector3.one;
         [NonSerialized] Vector3 force, torque;
         [NonSerialized] float stillTime;
+        [NonSerialized] bool onGround;
 
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
@@ -44,7 +46,7 @@ namespace UnityEngine
         }
         public bool IsSleeping() => stillTime > 0.5f;
 
-        internal void Integrate(float dt)
+        internal void Integrate(float dt, Terrain terrain)
         {
             Vector3 accel = force / mass + (useGravity ? Physics.gravity : Vector3.zero);
             velocity = (velocity + accel * dt) * Mathf.Clamp01(1f - drag * dt);
@@ -62,8 +64,26 @@ namespace UnityEngine
                 transform.position = pivot + turn * (transform.position - pivot);
             }
             transform.position += velocity * dt;
+            if (terrain != null) Ground(terrain);
             bool still = velocity.sqrMagnitude < 0.005f && angularVelocity.sqrMagnitude < 0.005f;
             stillTime = still ? stillTime + dt : 0;
+        }
+
+        // Below the terrain's surface the body is set on it, its speed into the ground removed and the
+        // rest slowed by friction; it gets OnCollisionEnter on the first touch, OnCollisionStay after.
+        void Ground(Terrain terrain)
+        {
+            Vector3 p = transform.position;
+            float ground = terrain.SampleHeight(p) + terrain.transform.position.y;
+            bool touched = onGround;
+            onGround = terrain.Covers(p) && p.y <= ground;
+            if (!onGround) return;
+            transform.position = new Vector3(p.x, ground, p.z);
+            Vector3 normal = terrain.NormalAt(p), impact = velocity;
+            float into = Mathf.Max(0, -Vector3.Dot(velocity, normal));
+            velocity = Vector3.MoveTowards(velocity + normal * into, Vector3.zero, 0.6f * into);
+            angularVelocity = Vector3.MoveTowards(angularVelocity, Vector3.zero, 0.6f * into);
+            Host.Contact(touched ? "OnCollisionStay" : "OnCollisionEnter", gameObject, terrain.gameObject, impact, transform.position, normal);
         }
     }
 
@@ -217,10 +237,11 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            Terrain terrain = Terrain.activeTerrain;
             foreach (Object o in World.FindAll(typeof(Rigidbody)))
             {
                 var body = (Rigidbody)o;
-                if (!body.isKinematic) body.Integrate(dt);
+                if (!body.isKinematic) body.Integrate(dt, terrain);
             }
         }
     }

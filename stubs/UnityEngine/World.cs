@@ -140,7 +140,14 @@ namespace UnityEngine
                     Call(b0, "Awake");
                 }
             }
-            if (c is MonoBehaviour b && !b.destroyed && b.enabledFlag && b.go.activeSelf) Call(b, "OnEnable");
+            if (c is Behaviour b && !b.destroyed && b.enabledFlag && b.go.activeSelf) Enable(b);
+        }
+
+        // A script gets OnEnable; a source with a clip that plays on awake starts, as the engine's does.
+        static void Enable(Behaviour b)
+        {
+            if (b is MonoBehaviour m) Call(m, "OnEnable");
+            else if (b is AudioSource a && a.playOnAwake && a.clip) a.Play();
         }
 
         internal static void SetActive(GameObject go, bool value)
@@ -163,8 +170,9 @@ namespace UnityEngine
         {
             if (b.enabledFlag == value) return;
             b.enabledFlag = value;
-            if (!(b is MonoBehaviour m) || b.destroyed || !b.awoken || !InScene(b.go)) return;
-            Call(m, value ? "OnEnable" : "OnDisable");
+            if (b.destroyed || !b.awoken || !InScene(b.go)) return;
+            if (value) Enable(b);
+            else if (b is MonoBehaviour m) Call(m, "OnDisable");
         }
 
         internal static Object[] FindAll(Type type)
@@ -532,12 +540,17 @@ namespace UnityEngine
 
         static void Contact(string message, GameObject a, GameObject b, float speed)
         {
-            Collider ca = a.collider, cb = b.collider;
             Vector3 dir = b.transform.position - a.transform.position;
             dir = dir.sqrMagnitude > 1e-8f ? dir.normalized : a.transform.forward;
-            Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
-            Deliver(message, ca, a, new Collision(cb, b, dir * speed, new ContactPoint(ca, point, -dir)));
-            Deliver(message, cb, b, new Collision(ca, a, -dir * speed, new ContactPoint(cb, point, dir)));
+            Contact(message, a, b, dir * speed, (a.transform.position + b.transform.position) * 0.5f, -dir);
+        }
+
+        // a gets its velocity against b and the normal towards a; b gets the reverse.
+        internal static void Contact(string message, GameObject a, GameObject b, Vector3 velocity, Vector3 point, Vector3 normal)
+        {
+            Collider ca = a.collider, cb = b.collider;
+            Deliver(message, ca, a, new Collision(cb, b, velocity, new ContactPoint(ca, point, normal)));
+            Deliver(message, cb, b, new Collision(ca, a, -velocity, new ContactPoint(cb, point, -normal)));
         }
 
         static void TriggerContact(string message, GameObject trigger, GameObject other)
