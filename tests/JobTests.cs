@@ -45,6 +45,7 @@ public class JobTests : GameTest {
 		Assert.Same(jeep.transform, GameLevel.instance.mainRadar.centerTransform);
 		Assert.Equal("carSpawn", GlobalSound.instance.audio.clip.name);
 		Assert.True(GlobalSound.instance.audio.isPlaying);
+		Assert.True(Play.Playing("Engine"));
 	}
 
 	[Fact]
@@ -228,6 +229,8 @@ public class JobTests : GameTest {
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Raptor Kills"));
 		Assert.True(Play.Until(() => jeep.transform.Find("Driver").animation.IsPlaying("victory"), 12));
 		Assert.True(Play.Until(() => Time.timeScale > 0.99f, 5));
+		Assert.All(ragdoll.pieces, p => Assert.Equal(Terrain.activeTerrain.SampleHeight(p.transform.position), p.transform.position.y, 2));
+		Assert.False(Play.Shows("Flying Raptor!", 2));
 	}
 
 	[Fact]
