@@ -70,7 +70,8 @@ namespace UnityEngine
         }
 
         // Below the terrain's surface the body is set on it, its speed into the ground removed and the
-        // rest slowed by friction; it gets OnCollisionEnter on the first touch, OnCollisionStay after.
+        // rest slowed by friction (0.6, the engine's default); it gets OnCollisionEnter on the first
+        // touch, OnCollisionStay after, with its velocity at impact.
         void Ground(Terrain terrain)
         {
             Vector3 p = transform.position;
