@@ -47,6 +47,7 @@ public class JobTests : GameTest {
 		Assert.Same(jeep.transform, GameLevel.instance.mainRadar.centerTransform);
 		Assert.Equal("carSpawn", GlobalSound.instance.audio.clip.name);
 		Assert.True(GlobalSound.instance.audio.isPlaying);
+		Assert.True(Play.Playing("Engine"));
 	}
 
 	[Fact]
@@ -230,6 +231,8 @@ public class JobTests : GameTest {
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Raptor Kills"));
 		Assert.True(Play.Until(() => jeep.transform.Find("Driver").animation.IsPlaying("victory"), 12));
 		Assert.True(Play.Until(() => Time.timeScale > 0.99f, 5));
+		Assert.All(ragdoll.pieces, p => Assert.Equal(Terrain.activeTerrain.SampleHeight(p.transform.position), p.transform.position.y, 2));
+		Assert.False(Play.Shows("Flying Raptor!", 2));
 	}
 
 	[Fact]
@@ -240,12 +243,10 @@ public class JobTests : GameTest {
 		Host.ControllerHit(raptor.gameObject, jeep.gameObject);
 		Assert.True(Play.Shows("Roadkill!\n800 points!", 2));
 		Assert.Equal(1, Time.timeScale);
-		Assert.True(Play.Shows("Flying Raptor!", 4));
 		RaptorRagdoll ragdoll = Play.All<RaptorRagdoll>().Single();
-		Assert.True(Play.Until(() => {
-			Host.CollideStay(ragdoll.pieces[0].gameObject, Terrain.activeTerrain.gameObject);
-			return RecordKeeper.instance.GetValue("Total Raptor Airtime") > 2;
-		}, 1));
+		foreach (RaptorPiece piece in ragdoll.pieces) piece.rigidbodyC.velocity = Vector3.up * 15;
+		Assert.True(Play.Shows("Flying Raptor!", 4));
+		Assert.True(Play.Until(() => RecordKeeper.instance.GetValue("Total Raptor Airtime") > 2, 2));
 		Assert.True(Play.Shows("s Flight!"));
 	}
 
