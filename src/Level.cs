@@ -347,6 +347,22 @@ public static class Level {
 		boost.attach = Make("Boost Attach", new Vector3(0, 0, -2.2f), root.transform).transform;
 		boost.prefabFlames = flames;
 
+		// The tow chain fires from the rear; its end and links are assets it clones.
+		TowChain chain = root.AddComponent<TowChain>();
+		chain.attach = Make("Tow Attach", new Vector3(0, 0.3f, -2.4f), root.transform).transform;
+		GameObject end = Prefab("Tow End");
+		end.AddComponent<Rigidbody>();
+		end.AddComponent<Collider>();
+		Render(end, blank);
+		chain.prefabEnd = end.AddComponent<TowEnd>();
+		GameObject link = Prefab("Tow Link");
+		link.AddComponent<Rigidbody>().isKinematic = true;
+		link.AddComponent<Collider>();
+		Render(link, blank);
+		chain.prefabPiece = link.AddComponent<TowPiece>();
+		end.SetActiveRecursively(true);
+		link.SetActiveRecursively(true);
+
 		root.AddComponent<AudioSource>().clip = Clip("Engine", 2);
 		EngineSound engine = root.AddComponent<EngineSound>();
 		FillClips(engine);
@@ -494,6 +510,7 @@ public static class Level {
 		catchable.objectName = "Crate";
 		catchable.objectScore = 5000;
 		crate.AddComponent<DebugCollisionReporter>();
+		crate.AddComponent<TowableChild>().towable = crate.AddComponent<Towable>();
 		return crate;
 	}
 
