@@ -279,10 +279,9 @@ public class JobTests : GameTest {
 		Assert.True(ragdoll.capturedAlive);
 		Host.Step();
 		GameObject piece = ragdoll.pieces[1].gameObject;
-		TowEnd end = new GameObject("Tow End").AddComponent<TowEnd>();
 		Towable towable = (Towable)ragdoll.GetComponent(typeof(Towable));
-		towable.connected = end;
-		end.connected.Add(towable);
+		TowEnd end = Play.Fire();
+		Play.Hook(end, piece, towable);
 		Host.Trigger(catcher, piece);
 		Assert.True(Play.Shows("Live Specimen!\n"));
 		Assert.True(towable.dead);
@@ -290,7 +289,7 @@ public class JobTests : GameTest {
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Raptors Caught"));
 		Assert.True(Play.Playing("catcher"));
 		float low = piece.transform.position.y;
-		Assert.True(Play.Until(() => piece.transform.position.y > low + 1, 3));
+		Assert.True(Play.Until(() => piece.transform.position.y > low + 1, 6));
 		Assert.True(Play.Until(() => jeep.transform.Find("Driver").animation.IsPlaying("victory"), 5));
 		Assert.True(Play.Until(() => !piece, 10));
 
@@ -361,19 +360,15 @@ public class JobTests : GameTest {
 		Assert.Equal(new Vector4(0, 0, 0, 1), view.GetColumn(3));
 		Assert.Equal((Vector4)main.transform.right, view.GetColumn(0));
 
-		TowChain chain = new GameObject("Tow Chain").AddComponent<TowChain>();
-		OldMessage.instance.Send("chain", "ChainDeploy", chain);
+		TowEnd end = Play.Fire();
 		Host.Run(4);
 		Assert.InRange(follow.distance, 7.9f, 8.1f);
-		TowEnd end = chain.gameObject.AddComponent<TowEnd>();
-		end.towChain = chain;
-		Towable towable = (Towable)Play.Raptor().GetComponent(typeof(Towable));
-		end.connected.Add(towable);
-		OldMessage.instance.Send("chain", "ChainConnect", new MessageChainConnect(chain, end, towable));
+		RaptorController raptor = Play.Raptor();
+		Play.Hook(end, raptor.gameObject, (Towable)raptor.GetComponent(typeof(Towable)));
 		Assert.True(Play.Playing("chainConnect"));
 		Host.Run(4);
 		Assert.InRange(follow.distance, 10.9f, 11.1f);
-		OldMessage.instance.Send("chain", "ChainBreak", chain);
+		Host.PressKey("space");
 		Host.Run(4);
 		Assert.InRange(follow.distance, 5.9f, 6.1f);
 
@@ -650,5 +645,30 @@ public class JobTests : GameTest {
 		var raptorRow = new DataRaptorScoreEvent { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
 		Assert.Equal("1.5-2-3-kill-car-1000-12.25", raptorRow.getString());
 		System.Console.SetOut(console);
+	}
+
+	[Fact]
+	public void Job25_TowChain () {
+		YCar jeep = Play.Round();
+		SmoothFollow follow = (SmoothFollow)Camera.main.GetComponent(typeof(SmoothFollow));
+		TowEnd end = Play.Fire();
+		Assert.Same(jeep.GetComponent(typeof(TowChain)), end.towChain);
+		Assert.True(Play.Playing("chainDeploy"));
+		Assert.True(Play.Until(() => follow.distance > 7.9f, 4));
+		Host.Collide(end.gameObject, Play.Raptor().gameObject, 2);
+		Assert.True(Play.Shows("Raptor Pickup!"));
+		GameObject crate = Host.Find("Crate");
+		Towable towable = (Towable)crate.GetComponent(typeof(Towable));
+		Play.Hook(end, crate, towable);
+		Host.SetAxis("Speed", 1);
+		Host.Run(3);
+		Host.PressKey("space");
+		Host.Step();
+		Assert.Null(end.towChain);
+		Assert.Equal(Time.time, towable.thrownTime);
+		Assert.False(towable.IsOnChain());
+		Host.Run(0.5f);
+		Host.Trigger(Host.Find("Catcher"), crate);
+		Assert.True(Play.Shows("m Throw!", 10));
 	}
 }

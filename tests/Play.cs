@@ -62,6 +62,19 @@ static class Play {
 		return All<AudioSource>().Any(s => s.isPlaying && s.clip.name == clip);
 	}
 
+	// Fires the jeep's tow chain with "space" and returns its end.
+	public static TowEnd Fire () {
+		Host.PressKey("space");
+		Host.Step();
+		return All<TowEnd>().Single(e => e.towChain);
+	}
+
+	// A slow touch of the end hooks the towable a frame later.
+	public static void Hook (TowEnd end, GameObject touched, Towable towable) {
+		Host.Collide(end.gameObject, touched, 1);
+		Assert.True(Until(() => towable.connected == end, 1));
+	}
+
 	public static RaptorController Raptor () {
 		Assert.True(Until(() => All<RaptorController>().Any(r => r.init), 3));
 		return All<RaptorController>().First(r => r.init);

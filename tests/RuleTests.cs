@@ -77,36 +77,35 @@ public class RuleTests : GameTest {
 		Assert.Equal(0, RecordKeeper.instance.GetValue("Total Raptor Kills"));
 		Assert.Equal("car " + Points(1000), Kill(GameLevel.instance.playerCar.rigidbody, 3));
 		Assert.Equal("car " + Points(2000), Kill(GameLevel.instance.playerCar.rigidbody, 20));
-		Assert.Equal("clothesline " + Points(3000), Kill(Killer(typeof(TowPiece)), 10));
 		Assert.Equal("raptor " + Points(7000), Kill(Killer(typeof(RaptorPiece)), 10));
 		Assert.Equal("unknown " + Points(500), Kill(Killer(null), 10));
 
-		TowEnd end = Killer(typeof(TowEnd)).GetComponent<TowEnd>();
-		end.rest = true;
-		Assert.Equal("landmine " + Points(2000), Kill(end.rigidbody, 10));
-		end.rest = false;
+		TowEnd end = Play.Fire();
+		Assert.Equal("clothesline " + Points(3000), Kill(Play.All<TowPiece>()[0].rigidbody, 10));
+		Assert.Equal("clean " + Points(9000), Kill(end.rigidbody, 10));
+		GameObject crate = Host.Find("Crate");
+		Towable towable = (Towable)crate.GetComponent(typeof(Towable));
+		Play.Hook(end, crate, towable);
+		Assert.Equal("twotow " + Points(4000), Kill(end.rigidbody, 10));
+		Host.PressKey("space");
+		Host.Step();
 		end.firedFrom = end.transform.position - new Vector3(20, 0, 0);
 		Assert.Equal("toss " + Points((int)(70 * Mathf.Pow(20, 1.35f))), Kill(end.rigidbody, 10));
 		Assert.Equal(20, RecordKeeper.instance.GetValue("Farthest Toss", EnumRecordScope.Game), 3);
 		end.firedFrom = end.transform.position - new Vector3(1000, 0, 0);
 		Assert.Equal("toss " + Points(500000), Kill(end.rigidbody, 10));
-		end.connected.Add(raptor.GetComponent<Towable>());
-		Assert.Equal("joined " + Points(12000), Kill(end.rigidbody, 10));
-		end.towChain = end.gameObject.AddComponent<TowChain>();
-		Assert.Equal("twotow " + Points(4000), Kill(end.rigidbody, 10));
-		end.connected.Clear();
-		Assert.Equal("clean " + Points(9000), Kill(end.rigidbody, 10));
 
-		// A raptor piece thrown less than 5 s ago from more than 5 m away adds 200 a metre.
-		Rigidbody thrown = Killer(typeof(RaptorPiece));
-		TowableChild child = thrown.gameObject.AddComponent<TowableChild>();
-		child.towable = raptor.GetComponent<Towable>();
-		child.towable.thrownTime = Time.time;
-		child.towable.thrownFrom = raptor.transform.position + new Vector3(0, 0, 12);
-		Assert.Equal("raptor " + Points(7000 + 2400), Kill(thrown, 10));
+		// The crate, thrown by the break less than 5 s ago from more than 5 m away, adds 200 a metre.
+		towable.thrownFrom = crate.transform.position + new Vector3(0, 0, 12);
+		Assert.Equal("unknown " + Points(500 + 2400), Kill(crate.rigidbody, 10));
 		Assert.True(Play.Shows("Throw Bonus!", 30));
-		child.towable.thrownFrom = raptor.transform.position + new Vector3(0, 0, 4);
-		Assert.Equal("raptor " + Points(7000), Kill(thrown, 10));
+		towable.thrownFrom = crate.transform.position + new Vector3(0, 0, 4);
+		Assert.Equal("unknown " + Points(500), Kill(crate.rigidbody, 10));
+
+		Assert.True(Play.Until(() => end.rest, 5));
+		Assert.Equal("landmine " + Points(2000), Kill(end.rigidbody, 10));
+		Play.Hook(end, crate, towable);
+		Assert.Equal("joined " + Points(12000), Kill(end.rigidbody, 10));
 		Assert.Equal(13, RecordKeeper.instance.GetValue("Total Raptor Kills"));
 	}
 
@@ -123,9 +122,10 @@ public class RuleTests : GameTest {
 			return string.Join(" ", ScoreKeeper.instance.scoresLevel.scoreEvents.Cast<DataScoreEvent>().Select(e => e.variant));
 		}
 		Assert.Equal("other", Capture(crate));
-		Towable towable = crate.gameObject.AddComponent<Towable>();
-		crate.gameObject.AddComponent<TowableChild>().towable = towable;
-		towable.thrownTime = Time.time;
+		Towable towable = (Towable)crate.GetComponent(typeof(Towable));
+		Play.Hook(Play.Fire(), crate.gameObject, towable);
+		Host.PressKey("space");
+		Host.Step();
 		towable.thrownFrom = crate.transform.position + new Vector3(10, 0, 0);
 		Assert.Equal("other bonusthrow", Capture(crate));
 		Assert.Equal((int)(150 * Mathf.Pow(10, 1.4f) * Mathf.Pow(0.75f * 2, 0.7f)) / 50 * 50, Last().points);
@@ -138,7 +138,7 @@ public class RuleTests : GameTest {
 		RaptorRagdoll ragdoll = Play.All<RaptorRagdoll>().Single();
 		Catchable piece = (Catchable)ragdoll.pieces[0].GetComponent(typeof(Catchable));
 		Assert.Equal("raptor bonuspush", Capture(piece));
-		((Towable)ragdoll.GetComponent(typeof(Towable))).connected = new GameObject("End").AddComponent<TowEnd>();
+		Play.Hook(Play.Fire(), piece.gameObject, (Towable)ragdoll.GetComponent(typeof(Towable)));
 		Assert.Equal("raptor", Capture(piece));
 		Assert.Equal(2, RecordKeeper.instance.GetValue("Total Raptors Caught"));
 	}
