@@ -48,6 +48,15 @@ public static class Program
                 if (Found(words[1], out GameObject trigger) && Found(words[2], out GameObject other)) Host.Trigger(trigger, other);
                 Host.Step();
                 break;
+            case "break":
+                if (Found(words[1], out GameObject part))
+                {
+                    var joint = (Joint)part.GetComponent(typeof(Joint));
+                    if (joint != null) Host.BreakJoint(joint, joint.breakForce);
+                    else Console.WriteLine("(no joint on \"" + words[1] + "\")");
+                }
+                Host.Step();
+                break;
             default: Console.WriteLine("? " + string.Join(" ", words)); break;
         }
     }

@@ -20,6 +20,7 @@ public class YCar : MonoBehaviour {
 	public float sideGrip = 6;
 	public float turnRate = 1.6f;
 	public float turnResponse = 5;
+	public float steerAngle = 30;
 
 	[HideInInspector]
 	public Transform transformC;
@@ -41,6 +42,7 @@ public class YCar : MonoBehaviour {
 
 	public void OnCollisionEnter (Collision col) {
 		contactThisStep = colliding = true;
+		GlobalSound.instance.CarHit(col.relativeVelocity.sqrMagnitude, this);
 	}
 
 	public void OnCollisionStay (Collision col) {
@@ -56,6 +58,7 @@ public class YCar : MonoBehaviour {
 		float steer = Mathf.Clamp(Input.GetAxis("Steering"), -1, 1);
 		float wanted = throttle >= 0 ? throttle * topSpeed : throttle * reverseSpeed;
 		motorSpeed = Mathf.MoveTowards(motorSpeed, wanted, motorAcceleration * Time.deltaTime);
+		scriptWheelFL.transform.localRotation = scriptWheelFR.transform.localRotation = Quaternion.Euler(0, steer * steerAngle, 0);
 
 		int grounded = 0;
 		foreach (YWheel wheel in wheels)
@@ -72,7 +75,11 @@ public class YCar : MonoBehaviour {
 		float along = Vector3.Dot(velocity, forward);
 		float sideways = Vector3.Dot(velocity, right);
 		rigidbodyC.AddForce(forward * (motorSpeed - along) * traction * grip, ForceMode.Acceleration);
-		rigidbodyC.AddForce(-right * sideways * sideGrip * grip, ForceMode.Acceleration);
+		// The side grip holds at the grounded wheels, below the centre of mass, so a hard turn leans
+		// the body out and can lift the inner wheels.
+		foreach (YWheel wheel in wheels)
+			if (wheel.isGrounded())
+				rigidbodyC.AddForceAtPosition(-right * sideways * sideGrip * rigidbodyC.mass / wheels.Length, wheel.transform.position);
 
 		float wantedYaw = steer * turnRate * Mathf.Clamp(along / 8, -1, 1);
 		float yaw = Vector3.Dot(rigidbodyC.angularVelocity, up);

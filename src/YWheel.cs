@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One wheel of the jeep. A ray down the body's up axis finds the ground within the suspension's
 /// reach; while it does, a spring holds the body up at the wheel, and the wheel reports how fast it
-/// rolls and slips.
+/// rolls and slips. The wheel sits where the suspension holds it: on the ground, or at full reach.
 /// </summary>
 [System.Serializable]
 public class YWheel : MonoBehaviour {
@@ -28,11 +28,13 @@ public class YWheel : MonoBehaviour {
 	private YCar car;
 	private Rigidbody body;
 	private TireMarkManager marks;
+	private Vector3 rest;
 
 	public void Start () {
 		car = (YCar)transform.root.GetComponent(typeof(YCar));
 		body = car.rigidbody;
 		marks = (TireMarkManager)GetComponent(typeof(TireMarkManager));
+		rest = transform.localPosition;
 	}
 
 	public bool isGrounded () {
@@ -52,7 +54,7 @@ public class YWheel : MonoBehaviour {
 
 	public void FixedUpdate () {
 		Vector3 up = car.transformC.up;
-		Vector3 position = transform.position;
+		Vector3 position = car.transformC.TransformPoint(rest);
 		grounded = Physics.Raycast(position + up * rayLift, -up, out hit, rayLift + suspensionReach);
 		if (grounded) {
 			Vector3 pointVelocity = body.velocity + Vector3.Cross(body.angularVelocity, position - body.worldCenterOfMass);
@@ -72,6 +74,7 @@ public class YWheel : MonoBehaviour {
 			speed = forwardSlip = sidewaysDifference = 0;
 			slopeReduce = 1;
 		}
+		transform.position = grounded ? hit.point : position - up * suspensionReach;
 		if (marks != null)
 			marks.MarkUpdate();
 	}
