@@ -270,7 +270,9 @@ public static class Level {
 		return records;
 	}
 
-	// A flat plain with a ramp that ends in a drop, and a hill in the north-west.
+	// A flat plain with a ramp that ends in a drop, and a hill in the north-west. A kicker stands on
+	// the ramp's lip east of x = 197: a jeep that takes off astride its edge leaves with one side
+	// thrown up and rolls in the air.
 	static void Heightmap (TerrainData data) {
 		data.heightmapResolution = 201;
 		data.size = new Vector3(400, 100, 400);
@@ -281,6 +283,8 @@ public static class Level {
 				float h = terrainBase;
 				if (wx >= 180 && wx <= 220 && wz >= 150 && wz <= 180)
 					h += 6 * (wz - 150) / 30;
+				if (wx >= 198 && wx <= 220 && wz == 180)
+					h += 4;
 				float hill = Vector3.Distance(new Vector3(wx, 0, wz), new Vector3(80, 0, 300));
 				if (hill < 50)
 					h += 15 * (1 - hill / 50);
