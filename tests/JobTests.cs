@@ -60,13 +60,18 @@ public class JobTests : GameTest {
 		Assert.True(Play.All<DirtParticleManager>().All(d => d.emitterA.emit));
 		Assert.NotEmpty(Play.All<TireMark>());
 		Assert.True(jeep.transform.Find("Driver").animation.IsPlaying("turnLeft"));
+		// The front wheels turn with the steering, the animator's steering parts with them, and its
+		// axles sit where the wheels stand on the ground.
+		JeepSuspensionAnimator suspension = (JeepSuspensionAnimator)jeep.GetComponent(typeof(JeepSuspensionAnimator));
+		Assert.Equal(330, jeep.scriptWheelFR.transform.localEulerAngles.y, 1);
+		Assert.Equal(330, (Quaternion.Inverse(jeep.transform.rotation) * suspension.rightTurning.rotation).eulerAngles.y, 1);
+		Assert.True(jeep.transform.InverseTransformPoint(suspension.rearAxle.position).y < -0.8f);
 		Host.SetAxis("Steering", 0);
 		Host.Run(2);
 		Assert.True(jeep.motorSpeed > 20);
 		Assert.True(jeep.transform.position.z - start.z > 20);
 		Assert.True(jeep.audio.pitch > 1.3f);
 		Assert.NotEqual(0, hand.localEulerAngles.x, 1);
-		JeepSuspensionAnimator suspension = (JeepSuspensionAnimator)jeep.GetComponent(typeof(JeepSuspensionAnimator));
 		Assert.Equal(Vector3.Lerp(jeep.scriptWheelFL.transform.position, jeep.scriptWheelFR.transform.position, 0.5f), suspension.frontAxle.position);
 		BlobShadow shadow = Play.All<BlobShadow>().First(s => ((BlobShadowFollow)s.transform.parent.GetComponent(typeof(BlobShadowFollow))).target == jeep.transform);
 		Vector3 corner = shadow.transform.TransformPoint(((MeshFilter)shadow.GetComponent(typeof(MeshFilter))).mesh.vertices[0]);
@@ -123,7 +128,7 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void Job06_Stunts () {
-		YCar jeep = Play.Airborne();
+		Play.Airborne();
 		MoveTo moveTo = (MoveTo)Camera.main.GetComponent(typeof(MoveTo));
 		Assert.True(Play.Until(() => moveTo.enabled && Time.timeScale < 0.9f, 1));
 		Assert.False(((SmoothFollow)Camera.main.GetComponent(typeof(SmoothFollow))).enabled);
@@ -131,17 +136,24 @@ public class JobTests : GameTest {
 		Assert.True(RecordKeeper.instance.GetValue("Farthest Jump") > 32);
 		Assert.False(moveTo.enabled);
 
-		// The body turns over 400 degrees high in the air, then comes down on its wheels.
-		jeep.rigidbody.isKinematic = true;
-		Vector3 air = jeep.transform.position + Vector3.up * 20;
-		for (int i = 0; i <= 40; i++) {
-			jeep.transform.position = air;
-			jeep.transform.rotation = Quaternion.Euler(0, 0, i * 10);
-			Host.Step();
+		// The README's inputs, given 1.1 s into the round as the example gives them: a hard turn
+		// lifts the inner wheels, and a take-off astride the kicker's edge rolls the jeep over.
+		Play.Round();
+		Host.Run(1.1f - Time.time);
+		Host.SetAxis("Speed", 1);
+		Host.SetAxis("Steering", 1);
+		Host.Run(1.9f);
+		Host.SetAxis("Steering", 0);
+		Assert.True(Play.Shows("s 2-Wheel!", 6));
+		Play.Round();
+		Host.Run(1.1f - Time.time);
+		Host.SetAxis("Speed", 1);
+		Host.Run(1);
+		foreach (float steer in new[] { 0.2f, -0.2f, 0 }) {
+			Host.SetAxis("Steering", steer);
+			Host.Run(0.7f);
 		}
-		jeep.transform.rotation = Quaternion.identity;
-		jeep.transform.position = new Vector3(air.x, Terrain.activeTerrain.SampleHeight(air) + 0.95f, air.z);
-		Assert.True(Play.Shows("Super Roll!", 3));
+		Assert.True(Play.Shows("Barrel Roll!", 14));
 	}
 
 	[Fact]
@@ -521,7 +533,8 @@ public class JobTests : GameTest {
 		Host.Run(0.3f);
 		sound.EnemyFall(10 * 10, jeep.transform);
 		Assert.True(Play.Playing("enemyFall"));
-		sound.CarHit(10 * 10, jeep);
+		Host.Collide(jeep.gameObject, Host.Find("Rock Wall"), 10);
+		Host.Step();
 		sound.CarHit(30 * 30, jeep);
 		sound.CarHit(50 * 50, jeep);
 		Assert.True(Play.Playing("carHitSmall") && Play.Playing("carHit") && !Play.Playing("carHitBig"));
