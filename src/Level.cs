@@ -363,7 +363,6 @@ public static class Level {
 		dirtParticles.wheelRL = wheels[2];
 		dirtParticles.wheelRR = wheels[3];
 		dirtParticles.particlePrefab = dirt;
-		dirtParticles.positionOffset = new Vector3(0, -0.4f, 0);
 
 		// Every part the suspension animator moves is its own transform; the wheel targets and the
 		// steering source are the physics wheels.
