@@ -15,6 +15,10 @@ public class TowEnd : MonoBehaviour {
 
 	public void FixedUpdate() {
 		rest = landed && rigidbody.IsSleeping();
+		// A towable killed on the end is destroyed; it hangs on it no more.
+		for (int i = connected.Count - 1; i >= 0; i--)
+			if (!(Towable) connected[i])
+				connected.RemoveAt(i);
 		// While the end is on its chain, what hangs on it goes with it.
 		if (towChain)
 			foreach (Towable towable in connected)

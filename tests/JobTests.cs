@@ -245,6 +245,12 @@ public class JobTests : GameTest {
 		Assert.True(Play.Until(() => Time.timeScale > 0.99f, 5));
 		Assert.All(ragdoll.pieces, p => Assert.Equal(Terrain.activeTerrain.SampleHeight(p.transform.position), p.transform.position.y, 2));
 		Assert.False(Play.Shows("Flying Raptor!", 2));
+		// The kill pushed the parked jeep ahead: it is on its wheels and drives on.
+		Assert.True(jeep.transform.up.y > 0.9f);
+		float z = jeep.transform.position.z;
+		Host.SetAxis("Speed", 1);
+		Host.Run(2);
+		Assert.True(jeep.transform.position.z > z + 5);
 	}
 
 	[Fact]

@@ -82,6 +82,12 @@ public class RuleTests : GameTest {
 		TowEnd end = Play.Fire();
 		Assert.Equal("clothesline " + Points(3000), Kill(Play.All<TowPiece>()[0].rigidbody, 10));
 		Assert.Equal("clean " + Points(9000), Kill(end.rigidbody, 10));
+		// A hooked raptor killed by a link hangs on the end no more.
+		RaptorController hooked = Play.All<RaptorController>().First(r => r.init && r != raptor);
+		Play.Hook(end, hooked.gameObject, (Towable)hooked.GetComponent(typeof(Towable)));
+		Host.Collide(Play.All<TowPiece>()[0].gameObject, hooked.gameObject, 20);
+		Host.Run(0.1f);
+		Assert.Equal("clean " + Points(9000), Kill(end.rigidbody, 10));
 		GameObject crate = Host.Find("Crate");
 		Towable towable = (Towable)crate.GetComponent(typeof(Towable));
 		// Never thrown: no bonus, however far it is from where a throw would have started.
@@ -108,7 +114,7 @@ public class RuleTests : GameTest {
 		Assert.Equal("landmine " + Points(2000), Kill(end.rigidbody, 10));
 		Play.Hook(end, crate, towable);
 		Assert.Equal("joined " + Points(12000), Kill(end.rigidbody, 10));
-		Assert.Equal(14, RecordKeeper.instance.GetValue("Total Raptor Kills"));
+		Assert.Equal(16, RecordKeeper.instance.GetValue("Total Raptor Kills"));
 	}
 
 	[Fact]

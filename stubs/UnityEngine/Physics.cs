@@ -71,7 +71,7 @@ namespace UnityEngine
 
         // Below the terrain's surface the body is set on it, its speed into the ground removed and the
         // rest slowed by friction (0.6, the engine's default); it gets OnCollisionEnter on the first
-        // touch, OnCollisionStay after, with its velocity at impact.
+        // touch, OnCollisionStay after, with the ground's velocity against it at impact.
         void Ground(Terrain terrain)
         {
             Vector3 p = transform.position;

@@ -538,19 +538,20 @@ namespace UnityEngine
             controller.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
         }
 
+        // A runs into B head-on, along A's heading.
         static void Contact(string message, GameObject a, GameObject b, float speed)
         {
-            Vector3 dir = b.transform.position - a.transform.position;
-            dir = dir.sqrMagnitude > 1e-8f ? dir.normalized : a.transform.forward;
+            Vector3 dir = a.transform.forward;
             Contact(message, a, b, dir * speed, (a.transform.position + b.transform.position) * 0.5f, -dir);
         }
 
-        // a gets its velocity against b and the normal towards a; b gets the reverse.
+        // velocity is a's against b, normal points towards a. Each side's relativeVelocity is the other's
+        // velocity against it, so it points towards it: a gets -velocity, b gets velocity.
         internal static void Contact(string message, GameObject a, GameObject b, Vector3 velocity, Vector3 point, Vector3 normal)
         {
             Collider ca = a.collider, cb = b.collider;
-            Deliver(message, ca, a, new Collision(cb, b, velocity, new ContactPoint(ca, point, normal)));
-            Deliver(message, cb, b, new Collision(ca, a, -velocity, new ContactPoint(cb, point, -normal)));
+            Deliver(message, ca, a, new Collision(cb, b, -velocity, new ContactPoint(ca, point, normal)));
+            Deliver(message, cb, b, new Collision(ca, a, velocity, new ContactPoint(cb, point, -normal)));
         }
 
         static void TriggerContact(string message, GameObject trigger, GameObject other)
