@@ -50,8 +50,13 @@ public class ActiveManager : MonoBehaviour
 			
 			foreach (MonoBehaviour component in track.ToBuiltin(typeof(MonoBehaviour)))
 			{
+				// A destroyed component is dropped, so a list of only destroyed ones empties and
+				// the wait above is reached.
 				if (component == null)
+				{
+					track.Remove(component);
 					continue;
+				}
 				
 				distance = (component.transform.position - center.position).sqrMagnitude;
 				if (component.enabled == true && distance > deactivateSqrDistance)

@@ -29,9 +29,9 @@ public class BlobShadow : MonoBehaviour
   {
    Vector3 world = projPlane.transform.TransformPoint(verts[i]);
   
-   // The height is sampled at the world-space point, then raised by groundOffset so the shadow
-   // sits just above the terrain.
-   world.y = Terrain.activeTerrain.SampleHeight(world) + groundOffset;
+   // The height is sampled at the world-space point, made a world height, then raised by
+   // groundOffset so the shadow sits just above the terrain.
+   world.y = Terrain.activeTerrain.SampleHeight(world) + Terrain.activeTerrain.transform.position.y + groundOffset;
    
    // The result goes back into this object's local space because mesh vertices are stored as local
    // positions.

@@ -129,6 +129,7 @@ public class CarEventManager : MonoBehaviour {
           jumpStart = car.transform.position;
           // Y is dropped, so jump distance is measured horizontally only.
           jumpStart.y = 0;
+          jumpDist = 0;
           StartCoroutine(CheckJumpEvent());
         }
         else {

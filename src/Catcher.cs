@@ -58,11 +58,9 @@ public class Catcher : MonoBehaviour {
 		int _i = 0;
 		Catchable newCatchable = null;
 		foreach (RaptorPiece piece in rp.ragdollController.pieces) {
-			// These drag and gravity settings are applied to the entered piece on every pass, not
-			// to each ragdoll piece.
-			rp.rigidbodyC.useGravity = false;
-			rp.rigidbodyC.drag = 30;
-			rp.rigidbodyC.angularDrag = 20;
+			piece.rigidbodyC.useGravity = false;
+			piece.rigidbodyC.drag = 30;
+			piece.rigidbodyC.angularDrag = 20;
 			
 			newCatchable = (Catchable) piece.GetComponent(typeof(Catchable));
 			newCatchable.caught = true;
@@ -94,9 +92,9 @@ public class Catcher : MonoBehaviour {
 		Catchable[] catches = new Catchable[pieces.Length];
 		Catchable newCatchable = null;
 		for (int _i = 0, end = pieces.Length; _i < end; _i++) {
-			pp.rigidbodyC.useGravity = false;
-			pp.rigidbodyC.drag = 30;
-			pp.rigidbodyC.angularDrag = 20;
+			pieces[_i].rigidbodyC.useGravity = false;
+			pieces[_i].rigidbodyC.drag = 30;
+			pieces[_i].rigidbodyC.angularDrag = 20;
 			
 			newCatchable = (Catchable) pieces[_i].GetComponent(typeof(Catchable));
 			newCatchable.caught = true;

@@ -30,13 +30,14 @@ public class EngineSound : MonoBehaviour {
 	// Use this for initialization
 	public void  Start (){
 		if (Global.instance.muteSound) {
-			// When muted, the audio source and all clips are released and this component removes
-			// itself, so Update never runs with null wheels.
+			// When muted, the audio source and all clips are released and this component disables
+			// and removes itself, so Update never runs with null wheels.
 			Destroy(audio);
 			GlobalSound.instance.DeleteSounds(carLoop);
 			GlobalSound.instance.DeleteSounds(carSqueal);
 			GlobalSound.instance.DeleteSounds(dirtCrunch);
 			GlobalSound.instance.DeleteSounds(dirtCrunchLoop);
+			enabled = false;
 			Destroy(this);
 		}else{
 			audio.enabled = true;

@@ -166,6 +166,7 @@ public class GlobalScore : MonoBehaviour {
 		events = new Hashtable();
 		notes = new Hashtable();
 		scoreLog = new ArrayList();
+		scoreByCategory = new Hashtable();
 		notes["Farthest Toss"] = 0f;
 		notes["Farthest Jump"] = 0f;
 		notes["Longest 2-Wheel"] = 0f;
@@ -429,9 +430,8 @@ public class GlobalScore : MonoBehaviour {
 		if (!(Convert.ToSingle(notes["Total Raptor Airtime"]) < 30)) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(13));
 		}
-		// Airtimes under 0.4 s give a negative base, which Mathf.Pow turns into NaN; the int cast
-		// of that is undefined.
-		ScoreEvent("stunt", "flyingraptor", String.Format("{0:0.0}s Flight!", message.airtime), (int)(1800 * Mathf.Pow(message.airtime - 0.4f, 1.7f)));
+		// Airtimes up to 0.4 s score nothing; a negative base would make Mathf.Pow give NaN.
+		ScoreEvent("stunt", "flyingraptor", String.Format("{0:0.0}s Flight!", message.airtime), (int)(1800 * Mathf.Pow(Mathf.Max(0, message.airtime - 0.4f), 1.7f)));
 	}
 
 	public void StuntRotation(MessageStuntRotation message) {
@@ -555,19 +555,16 @@ public class GlobalScore : MonoBehaviour {
 			if ((bool)(UnityEngine.Object)yCar) {
 				variant = "car";
 				yield return null;
-				// Counts as a jumpkill only within 0.25 s of the last counted jump. If that jump
-				// had airtime of 1 s or less, none of the branches below runs and text stays null
-				// while the score stays 500.
-				if (Time.time - lastJump < 0.25f) {
-					if (lastJumpMessage.airTime > 1) {
-						// Example: a 30 m jump gives 40 × 100^1.4 ≈ 25119 before the ScoreEvent
-						// scaling.
-						score = (int)(40 * Mathf.Pow(lastJumpMessage.distance + 70, 1.4f));
-						text = String.Format("{0:0.0}m Jumpkill!", lastJumpMessage.distance);
-						RecordTest("Farthest Jumpkill", lastJumpMessage.distance);
-						if (!(lastJumpMessage.distance < 50)) {
-							EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(15));
-						}
+				// Counts as a jumpkill only within 0.25 s of the last counted jump, and only if that
+				// jump had airtime over 1 s; any other car kill is a roadkill.
+				if (Time.time - lastJump < 0.25f && lastJumpMessage.airTime > 1) {
+					// Example: a 30 m jump gives 40 × 100^1.4 ≈ 25119 before the ScoreEvent
+					// scaling.
+					score = (int)(40 * Mathf.Pow(lastJumpMessage.distance + 70, 1.4f));
+					text = String.Format("{0:0.0}m Jumpkill!", lastJumpMessage.distance);
+					RecordTest("Farthest Jumpkill", lastJumpMessage.distance);
+					if (!(lastJumpMessage.distance < 50)) {
+						EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(15));
 					}
 				} else if (message.epic) {
 					score = 2000;

@@ -87,16 +87,13 @@ public class PteranodonController : MonoBehaviour
   // The ragdoll copies the live pose bone by bone, so it starts in the same posture.
   TransformUtility.CopyTransformsRecurse(transform, ragdoll.transform);
   
-  Transform emptyTransform;
-  PteranodonPiece piece;
-  
   /* Copy velocities so the ragdoll doesn't start in T-bone formation */
-  for(int i = 0; i < ragdoll.pieces.Length; i++)
+  foreach(PteranodonPiece piece in GetComponentsInChildren(typeof(PteranodonPiece)))
   {
-   // Ragdoll pieces are matched to live pieces by their names as direct children.
-   emptyTransform = transform.Find(ragdoll.pieces[i].name);
-   piece = (PteranodonPiece)emptyTransform.GetComponent(typeof(PteranodonPiece));
-   ragdoll.pieces[i].velocity = piece.velocity;
+   // Live pieces are matched to ragdoll bones by their names, however deep they sit. The ragdoll
+   // has no pieces before its Start, so the velocity goes to the bone's rigidbody.
+   foreach(Rigidbody target in ragdoll.GetComponentsInChildren(typeof(Rigidbody)))
+    if(target.name == piece.name) target.velocity = piece.velocity;
   }
   
   OldMessage.instance.Send("enemy", "MessagePteranodonDeath",

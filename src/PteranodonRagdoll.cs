@@ -46,6 +46,8 @@ public class PteranodonRagdoll : MonoBehaviour {
 			// create and assign ragdoll piece
 			piece = rbs[i].gameObject.AddComponent<PteranodonPiece>();
 			piece.ragdollController = this;
+			// The killed body has given the rigidbody the velocity to inherit.
+			piece.velocity = piece.rigidbodyC.velocity;
 			// Tagged so that ragdoll pieces are not treated as ground when they touch each other.
 			piece.tag = "notground";
 			
@@ -56,6 +58,8 @@ public class PteranodonRagdoll : MonoBehaviour {
 			// create pointer array
 			pieces[ip++] = piece;
 		}
+		// The slot of the skipped rigidbody is dropped.
+		System.Array.Resize(ref pieces, ip);
 		
 		// initialize pteranodon
 		SetRagdollEnabled(true);

@@ -235,14 +235,11 @@ public class RaptorController : MonoBehaviour {
 		TransformUtility.CopyTransformsRecurse(transform,ragdoll.transform);
 		
 		// copy ragdoll's velocity
-		Transform source;
-		RaptorPiece target;
-		foreach ( RaptorPiece p in ragdoll.pieces ) {
-			// Ragdoll bones are paired with live bones by name through transform.Find.
-			source = transform.Find(p.name);
-			target = source.GetComponent<RaptorPiece>();
-			
-			p.velocity = target.velocity;
+		foreach ( RaptorPiece source in GetComponentsInChildren<RaptorPiece>() ) {
+			// Live bones are paired with ragdoll bones by name, however deep they sit. The ragdoll
+			// has no pieces before its Start, so the velocity goes to the bone's rigidbody.
+			foreach ( Rigidbody target in ragdoll.GetComponentsInChildren<Rigidbody>() )
+				if ( target.name == source.name ) target.velocity = source.velocity;
 		}
 		
 		// is alive?

@@ -47,6 +47,8 @@ public class RaptorRagdoll : MonoBehaviour {
 			// create and assign ragdoll piece
 			piece = rbs[i].gameObject.AddComponent<RaptorPiece>();
 			piece.ragdollController = this;
+			// The killed body has given the rigidbody the velocity to inherit.
+			piece.velocity = piece.rigidbodyC.velocity;
 			// Tagged so that ragdoll pieces do not count each other as ground.
 			piece.tag = "notground";
 			
@@ -57,6 +59,8 @@ public class RaptorRagdoll : MonoBehaviour {
 			// create pointer array
 			pieces[ip++] = piece;
 		}
+		// The slot of the skipped rigidbody is dropped.
+		System.Array.Resize(ref pieces, ip);
 		
 		// initialize raptor
 		SetRagdollEnabled(true);

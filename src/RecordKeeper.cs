@@ -106,8 +106,7 @@ public class RecordKeeper : MonoBehaviour {
 
 	/// <summary>
 	/// Keeps the best value in each scope and returns 1, 2 or 3 for the highest scope improved, or
-	/// 0 if none. With lowIsBetter, a value of 0 never improves anything because the slots start at
-	/// 0.
+	/// 0 if none. With lowIsBetter, a slot at 0 holds no record yet, so any value fills it.
 	/// </summary>
 	public int Save ( string name, float value ) {
 		DataRecord record = GetRecord(name);
@@ -117,7 +116,7 @@ public class RecordKeeper : MonoBehaviour {
 		int result = 0;
 		if (record.lowIsBetter) {
 			for (int i = 0; i < record.values.Length; i++) {
-				if (value < record.values[i]) {
+				if (value < record.values[i] || record.values[i] == 0) {
 					record.values[i] = value;
 					result = i + 1;
 				}

@@ -12,12 +12,10 @@ public class SortScoreDisplayValue : IComparer
 	{
 		var one = (ScoreDisplay)a;
 		var two = (ScoreDisplay)b;
-		// The float difference is truncated to int, so values closer than 1 compare as equal. For
-		// example, 0.4 becomes 0.
 		if (this.ascending)
-			return (int)(one.rawValue - two.rawValue);
+			return one.rawValue.CompareTo(two.rawValue);
 		else
-			return (int)(two.rawValue - one.rawValue);
+			return two.rawValue.CompareTo(one.rawValue);
 	}
 }
 

@@ -358,8 +358,9 @@ public class ScoreManager : MonoBehaviour
             {
                 EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(13));
             }
-            // The flight time is offset by 0.4 s. A 2.4 s flight gives 1800 * 2^1.7 ≈ 5848 points.
-            this.ScoreEvent("stunt", "flyingraptor", string.Format("{0:0.0}s Flight!", message.airtime), (int)(1800f * Mathf.Pow(message.airtime - 0.4f, 1.7f)));
+            // The flight time is offset by 0.4 s, and shorter flights score nothing. A 2.4 s flight
+            // gives 1800 * 2^1.7 ≈ 5848 points.
+            this.ScoreEvent("stunt", "flyingraptor", string.Format("{0:0.0}s Flight!", message.airtime), (int)(1800f * Mathf.Pow(Mathf.Max(0f, message.airtime - 0.4f), 1.7f)));
         }
     }
 
@@ -543,18 +544,16 @@ public class ScoreManager : MonoBehaviour
         {
             variant = "car";
             yield return null;
-            if (Time.time - this.lastJump < 0.25f)
+            // A kill within 0.25 s of a jump with over 1 s of airtime is a jumpkill, any other a roadkill.
+            if (Time.time - this.lastJump < 0.25f && this.lastJumpMessage.airTime > 1f)
             {
-                if (this.lastJumpMessage.airTime > 1f)
+                // A 30 m jumpkill gives 40 * 100^1.4 ≈ 25238 points.
+                points = checked((int)(40f * Mathf.Pow(this.lastJumpMessage.distance + 70f, 1.4f)));
+                text = $"{this.lastJumpMessage.distance:0.0}m Jumpkill!";
+                RecordKeeper.use.Save("Farthest Jumpkill", this.lastJumpMessage.distance);
+                if (this.lastJumpMessage.distance >= 50f)
                 {
-                    // A 30 m jumpkill gives 40 * 100^1.4 ≈ 25238 points.
-                    points = checked((int)(40f * Mathf.Pow(this.lastJumpMessage.distance + 70f, 1.4f)));
-                    text = $"{this.lastJumpMessage.distance:0.0}m Jumpkill!";
-                    RecordKeeper.use.Save("Farthest Jumpkill", this.lastJumpMessage.distance);
-                    if (this.lastJumpMessage.distance >= 50f)
-                    {
-                        EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(15));
-                    }
+                    EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(15));
                 }
             }
             else if (message.epic)

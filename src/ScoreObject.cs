@@ -26,10 +26,11 @@ public class DataRaptorScoreEvent
 
 	public string getString()
 	{
-		// Invariant culture keeps "." as the decimal mark regardless of the device locale.
+		// Invariant culture keeps "." as the decimal mark regardless of the device locale. The fields
+		// are split by "*", which no number's minus sign can be taken for.
 		return position.x.ToString(CultureInfo.InvariantCulture.NumberFormat)
-		+ "-" + position.y.ToString(CultureInfo.InvariantCulture.NumberFormat)
-		+ "-" + position.z.ToString(CultureInfo.InvariantCulture.NumberFormat)
-		+ "-" + type + "-" + variant + "-" + points.ToString(CultureInfo.InvariantCulture.NumberFormat) + "-" + time.ToString(CultureInfo.InvariantCulture.NumberFormat);
+		+ "*" + position.y.ToString(CultureInfo.InvariantCulture.NumberFormat)
+		+ "*" + position.z.ToString(CultureInfo.InvariantCulture.NumberFormat)
+		+ "*" + type + "*" + variant + "*" + points.ToString(CultureInfo.InvariantCulture.NumberFormat) + "*" + time.ToString(CultureInfo.InvariantCulture.NumberFormat);
 	}
 }

@@ -31,9 +31,12 @@ public class TireMarkManager : MonoBehaviour
   {
    RaycastHit hit = wheel.getHitInfo();
    
-   // Marks are left only on ground layers 9 and 10.
+   // Marks are left only on ground layers 9 and 10; other ground ends the current mark.
    if(hit.collider.gameObject.layer != 9 && hit.collider.gameObject.layer != 10)
+   {
+    currentMark = null;
     return;
+   }
    
    if(currentMark == null) /* Create a new object if it doesn't exist and add the first points */
    {

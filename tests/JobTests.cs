@@ -61,6 +61,13 @@ public class JobTests : GameTest {
 		Assert.True(jeep.wheels.All(w => w.isGrounded()));
 		Assert.True(Play.All<DirtParticleManager>().All(d => d.emitterA.emit));
 		Assert.NotEmpty(Play.All<TireMark>());
+		// Ground that takes no marks ends them: back on the terrain, the skidding wheels start anew.
+		int marks = Play.All<TireMark>().Length;
+		Terrain.activeTerrain.gameObject.layer = 0;
+		Host.Step();
+		Terrain.activeTerrain.gameObject.layer = Layers.terrain;
+		Host.Step();
+		Assert.True(Play.All<TireMark>().Length > marks);
 		Assert.True(jeep.transform.Find("Driver").animation.IsPlaying("turnLeft"));
 		// The front wheels turn with the steering, the animator's steering parts with them, and its
 		// axles sit where the wheels stand on the ground.
@@ -224,7 +231,10 @@ public class JobTests : GameTest {
 		YCar jeep = Play.Round();
 		RaptorController raptor = Play.Raptor();
 		Host.Step();
-		// The pose the animation gave the body.
+		// The head's swing in the last frame, and the pose the animation gave the body.
+		raptor.transform.Find("Head").localPosition += new Vector3(0.3f, 0.1f, 0);
+		Host.Step();
+		Vector3 swing = ((RaptorPiece)raptor.transform.Find("Head").GetComponent(typeof(RaptorPiece))).velocity;
 		raptor.transform.Find("Tail").localPosition += new Vector3(0.3f, 0.1f, 0);
 		Vector3 tail = raptor.transform.Find("Tail").localPosition;
 		Vector3 place = raptor.transform.position;
@@ -234,6 +244,7 @@ public class JobTests : GameTest {
 		RaptorRagdoll ragdoll = Play.All<RaptorRagdoll>().Single();
 		Assert.Equal(place, ragdoll.transform.position);
 		Assert.True(Vector3.Distance(tail, ragdoll.transform.Find("Tail").localPosition) < 0.05f);
+		Assert.True(swing.magnitude > 5 && Vector3.Distance(swing, ragdoll.transform.Find("Head").rigidbody.velocity) < 0.5f);
 		Assert.True(Play.Until(() => Time.timeScale < 0.5f, 1));
 		Assert.True(((MoveTo)Camera.main.GetComponent(typeof(MoveTo))).enabled);
 		Assert.True(Play.Playing("enemyKilled"));
@@ -286,9 +297,14 @@ public class JobTests : GameTest {
 		Host.Collide(jeep.gameObject, ptero.gameObject, 10);
 		Host.Step();
 		Assert.False(ptero);
-		Assert.True(Vector3.Distance(place, Play.All<PteranodonRagdoll>().Single().transform.position) < 1);
+		PteranodonRagdoll ragdoll = Play.All<PteranodonRagdoll>().Single();
+		Assert.True(Vector3.Distance(place, ragdoll.transform.position) < 1);
+		Assert.All(ragdoll.pieces, piece => Assert.Equal(30, piece.rigidbodyC.velocity.z, 0));
 		Assert.True(Play.Shows("Holy Pterosaur!"));
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Pteranodon Kills"));
+		Host.Trigger(Host.Find("Catcher"), ragdoll.pieces[1].gameObject);
+		Assert.True(Play.Shows("Pteranodon Meat!"));
+		Assert.All(ragdoll.pieces, piece => Assert.False(piece.rigidbodyC.useGravity));
 	}
 
 	[Fact]
@@ -308,6 +324,7 @@ public class JobTests : GameTest {
 		Play.Hook(end, piece, towable);
 		Host.Trigger(catcher, piece);
 		Assert.True(Play.Shows("Live Specimen!\n"));
+		Assert.All(ragdoll.pieces, p => Assert.False(p.rigidbodyC.useGravity));
 		Assert.True(towable.dead);
 		Assert.Empty(end.connected);
 		Assert.Equal(1, RecordKeeper.instance.GetValue("Total Raptors Caught"));
@@ -505,6 +522,12 @@ public class JobTests : GameTest {
 		Assert.False(nest.gameObject.active);
 		Assert.True(catcher.enabled);
 		Assert.Equal(3, Play.All<RaptorController>().Length);
+		// A raptor gone takes its shadow along, and what was destroyed leaves the list.
+		RaptorController gone = Play.All<RaptorController>()[0];
+		BlobShadowFollow shadow = Play.All<BlobShadowFollow>().Single(s => s.target == gone.transform);
+		Object.Destroy(gone.gameObject);
+		Host.Run(1);
+		Assert.DoesNotContain(shadow, (MonoBehaviour[])ActiveManager.instance.track.ToBuiltin(typeof(MonoBehaviour)));
 
 		jeep.transform.position = new Vector3(60, Level.terrainBase + 1, 360);
 		Host.Run(2);
@@ -664,8 +687,8 @@ public class JobTests : GameTest {
 
 		var logRow = new DataScoreLog { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
 		Assert.Equal("1.5*2*3*kill*car*1000*12.25", logRow.GetString());
-		var raptorRow = new DataRaptorScoreEvent { position = new Vector3(1.5f, 2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
-		Assert.Equal("1.5-2-3-kill-car-1000-12.25", raptorRow.getString());
+		var raptorRow = new DataRaptorScoreEvent { position = new Vector3(1.5f, -2, 3), type = "kill", variant = "car", points = 1000, time = 12.25f };
+		Assert.Equal("1.5*-2*3*kill*car*1000*12.25", raptorRow.getString());
 		System.Console.SetOut(console);
 	}
 

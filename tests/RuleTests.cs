@@ -199,6 +199,23 @@ public class RuleTests : GameTest {
 		jeep.transform.rotation = Quaternion.identity;
 		jeep.transform.position = place;
 		Assert.True(Play.Until(() => Last().variant == "2wheel", 2));
+
+		// A 40 m flight, then a one-frame hop: the hop carries no distance over from the flight, so
+		// no second jump scores.
+		for (int i = 0; i < 20; i++) {
+			place.z += 2;
+			jeep.transform.position = place + new Vector3(0, 5, 0);
+			Host.Step();
+		}
+		jeep.transform.position = place;
+		Assert.True(Play.Until(() => Last().variant == "jump", 2));
+		events = ScoreKeeper.instance.scoresLevel.scoreEvents.Count;
+		Host.Run(1.6f);
+		jeep.transform.position = place + new Vector3(0, 5, 0);
+		Host.Step();
+		jeep.transform.position = place;
+		Host.Run(0.5f);
+		Assert.Equal(events, ScoreKeeper.instance.scoresLevel.scoreEvents.Count);
 	}
 
 	[Fact]
@@ -222,7 +239,9 @@ public class RuleTests : GameTest {
 		RecordKeeper records = RecordKeeper.instance;
 		DataRecord lap = new DataRecord { name = "Fastest Lap", type = EnumRecordType.Time, lowIsBetter = true };
 		records.lookup[lap.name] = lap;
-		Assert.Equal(0, records.Save(lap.name, 5));
+		// An empty slot takes the first time.
+		Assert.Equal(3, records.Save(lap.name, 5));
+		Assert.Equal(new float[] { 5, 5, 5 }, lap.values);
 		lap.values = new float[] { 10, 8, 6 };
 		Assert.Equal(2, records.Save(lap.name, 7));
 		Assert.Equal(new float[] { 7, 7, 6 }, lap.values);
@@ -265,7 +284,7 @@ public class RuleTests : GameTest {
 		list.Add(new ScoreDisplay(5.5f, "a"));
 		Assert.Equal(30.5f, list.total);
 		list.SortByValue();
-		Assert.Equal("c", list.displays[0].name);
+		Assert.Equal(new[] { "c", "a", "b" }, list.displays.Select(d => d.name));
 		list.SortByName();
 		Assert.Equal(new[] { "a", "b", "c" }, list.displays.Select(d => d.name));
 		list.SortByValue(true);
@@ -382,5 +401,6 @@ public class RuleTests : GameTest {
 		EvvivanForm form = Evvivan.GetForm();
 		score.SaveLeaderboards(form);
 		Assert.Equal(score.scoreLevel.ToString(), form.fields["_score"]);
+		Assert.Equal(form.fields["_score"], form.fields["_score_stunt"]);
 	}
 }

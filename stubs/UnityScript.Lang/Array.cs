@@ -12,6 +12,7 @@ namespace UnityScript.Lang
 
         public int length => items.Count;
         public void Add(object value) => items.Add(value);
+        public void Remove(object value) => items.Remove(value);
         public System.Array ToBuiltin(Type type) => items.ToArray(type);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
