@@ -45,6 +45,4 @@ public class CollectibleOrb : MonoBehaviour {
 	public void  OnDrawGizmos (){
 		Gizmos.DrawIcon (transform.position, "collectable.psd");
 	}
-
-	public void  Main (){}
 }

@@ -83,8 +83,4 @@ public class DataRecord {
 		
 		return 0;
 	}
-	
-	
-	public void Main () {
-	}
 }

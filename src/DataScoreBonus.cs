@@ -6,8 +6,4 @@ public class DataScoreBonus {
 	public string display;
 	public string description;
 	public int points;
-	
-	
-	public void Main () {
-	}
 }

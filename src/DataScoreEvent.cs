@@ -33,8 +33,4 @@ public class DataScoreEvent {
 		// Fields are joined with "**" in invariant culture, so no field may contain "**".
 		return position.x.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + position.y.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + position.z.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + type + "**" + variant + "**" + points.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + combo.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + levelTime.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + gameTime.ToString(System.Globalization.NumberFormatInfo.InvariantInfo) + "**" + id;
 	}
-	
-	
-	public void Main () {
-	}
 }

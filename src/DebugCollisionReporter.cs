@@ -7,8 +7,4 @@ public class DebugCollisionReporter : MonoBehaviour {
 		// Logs the name of this object and of the object it hit on every collision entry.
 		Debug.Log(string.Format("{0} reports collision with {1}", name, col.collider.name));
 	}
-	
-	
-	public void Main () {
-	}
 }

@@ -54,7 +54,4 @@ public class EnemyManager : MonoBehaviour {
 	public void EnemyKilled(MessageRaptorDeath message){
 		raptors.Remove(message.raptor);
 	}
-
-
-	public void  Main (){}
 }

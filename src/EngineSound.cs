@@ -92,6 +92,4 @@ public class EngineSound : MonoBehaviour {
 			yield return new WaitForSeconds (0.1f);
 		}
 	}
-
-	public void  Main (){}
 }

@@ -97,6 +97,4 @@ public class EventManager : MonoBehaviour {
 			yield return null;
 		}
 	}
-
-	public void  Main (){}
 }

@@ -26,8 +26,4 @@ public class FadeAndDelete : MonoBehaviour {
 		Destroy(gameObject);
 		yield break;
 	}
-	
-	
-	public void Main () {
-	}
 }

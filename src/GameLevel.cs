@@ -109,6 +109,4 @@ public class GameLevel : MonoBehaviour {
 			shadow.target = playerCar.transform;		
 		}
 	}
-
-	public void  Main (){}
 }

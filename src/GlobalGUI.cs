@@ -44,6 +44,4 @@ public class GlobalGUI : MonoBehaviour {
 		styleLabelRight = new GUIStyle(skin.label);
 		styleLabelRight.alignment = TextAnchor.MiddleRight;
 	}
-	
-	public void Main (){}
 }

@@ -773,7 +773,4 @@ public class GlobalScore : MonoBehaviour {
 		scoreEvent.variant = variant;
 		scoreLog.Add(scoreEvent);
 	}
-
-	public void Main() {
-	}
 }

@@ -279,8 +279,4 @@ public class GlobalSound : UnityEngine.MonoBehaviour {
 	
 	public void  BoostEnd (){
 	}
-	
-	public void  Main (){
-	}
-	
 }

@@ -98,8 +98,4 @@ public class GlobalTime : UnityEngine.MonoBehaviour {
 		// Send out a message that the timeScale has changed.  Listeners may want to adjust pitch/etc
 		OldMessage.instance.Send("time","TimeScaleChanged",desiredTime);
 	}
-	
-	public void  Main (){
-	}
-	
 }

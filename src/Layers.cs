@@ -33,8 +33,4 @@ public class Layers : UnityEngine.MonoBehaviour {
 		// The result is every layer except those listed. An empty list gives all layers.
 		return ~mask;
 	}
-	
-	public void  Main (){
-	}
-	
 }

@@ -18,7 +18,4 @@ public class Message  {
 		// when handlers run.
 		Messenger.instance.Send(this);
 	}
-	
-	public virtual void Main () {
-	}
 }

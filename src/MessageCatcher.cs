@@ -38,8 +38,4 @@ public class MessageCatcher
 			towable = val3.towable;
 		}
 	}
-
-	public void Main ()
-	{
-	}
 }

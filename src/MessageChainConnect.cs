@@ -18,8 +18,4 @@ public class MessageChainConnect
 		this.connectedTo = connectedTo;
 		this.towEnd = towEnd;
 	}
-
-	public void Main ()
-	{
-	}
 }

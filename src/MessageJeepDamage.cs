@@ -19,8 +19,4 @@ public class MessageJeepDamage
 		this.destroyed = destroyed;
 		this.piecesLeft = piecesLeft;
 	}
-
-	public void Main ()
-	{
-	}
 }

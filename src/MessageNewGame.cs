@@ -8,7 +8,4 @@ public class MessageNewGame : Message {
 	/// </summary>
 	public MessageNewGame() : base("game")  {
 	}
-	
-	public override void Main () {
-	}
 }

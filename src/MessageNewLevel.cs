@@ -7,7 +7,4 @@ public class MessageNewLevel : Message {
 	/// </summary>
 	public MessageNewLevel() : base("game")  {
 	}
-	
-	public override void Main () {
-	}
 }

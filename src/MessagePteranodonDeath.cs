@@ -26,8 +26,4 @@ public class MessagePteranodonDeath
 			epic = true;
 		}
 	}
-
-	public void Main ()
-	{
-	}
 }

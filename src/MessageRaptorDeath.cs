@@ -26,8 +26,4 @@ public class MessageRaptorDeath
 			epic = true;
 		}
 	}
-
-	public void Main ()
-	{
-	}
 }

@@ -20,8 +20,4 @@ public class MessageRaptorFlyDone
 		distance = Vector3.Distance(transform.position, tracker.positionTakeoff);
 		this.tracker = tracker;
 	}
-
-	public void Main ()
-	{
-	}
 }

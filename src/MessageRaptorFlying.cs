@@ -15,8 +15,4 @@ public class MessageRaptorFlying
 		// Read from tracker.ragdoll, the same source as raptor.
 		transform = tracker.ragdoll.transformC;
 	}
-
-	public void Main ()
-	{
-	}
 }

@@ -15,8 +15,4 @@ public class MessageScoreCombo
 		this.type = type;
 		this.count = count;
 	}
-
-	public void Main ()
-	{
-	}
 }

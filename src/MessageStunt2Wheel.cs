@@ -17,8 +17,4 @@ public class MessageStunt2Wheel
 		best = bBest;
 		this.distance = distance;
 	}
-
-	public void Main ()
-	{
-	}
 }

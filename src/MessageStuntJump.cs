@@ -17,8 +17,4 @@ public class MessageStuntJump
 		// This flag arrives boxed as object and is unboxed here.
 		bestDistance = RuntimeServices.UnboxBoolean(bBestDistance);
 	}
-
-	public void Main ()
-	{
-	}
 }

@@ -14,8 +14,4 @@ public class MessageStuntRotation
 		// rotation keeps its sign; rotationAbs drops it, so -360 gives 360.
 		rotationAbs = Mathf.Abs(rotation);
 	}
-
-	public void Main ()
-	{
-	}
 }

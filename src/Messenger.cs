@@ -91,8 +91,4 @@ public class Messenger : MonoBehaviour {
 			DebugWatch.Add("Messenger", key, messageTypeCount[key]);
 		}
 	}
-	
-	
-	public void Main () {
-	}
 }

@@ -116,6 +116,4 @@ public class OrbManager : MonoBehaviour {
 		}
 		return new String(chars);
 	}
-
-	public void  Main (){}
 }

@@ -169,8 +169,4 @@ public class Protected : MonoBehaviour {
 	}
 	
 	// ----------------------------------------------------
-	
-	
-	public void Main () {
-	}
 }

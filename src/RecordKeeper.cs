@@ -195,8 +195,4 @@ public class RecordKeeper : MonoBehaviour {
 			
 		return null;
 	}
-	
-	
-	public void Main () {
-	}
 }

@@ -36,8 +36,4 @@ public class TerrainPerformance : MonoBehaviour
 			nextUpdate = Time.time;
 		}
 	}
-
-	public void Main ()
-	{
-	}
 }

@@ -78,8 +78,4 @@ public class TerrainPerformanceStatic : MonoBehaviour
 		}
 		return false;
 	}
-
-	public void Main ()
-	{
-	}
 }

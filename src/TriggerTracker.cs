@@ -37,8 +37,4 @@ public class TriggerTracker : MonoBehaviour {
 	public void OnTriggerExit ( Collider other ) {
 		objectsInside.Remove(other);
 	}
-	
-	
-	public void Main () {
-	}
 }

@@ -23,8 +23,4 @@ public class WorldCollision : MonoBehaviour
 			UnityEngine.Object.Instantiate(jeepHitParticles, col.contacts[0].point, rotation);
 		}
 	}
-
-	public void Main ()
-	{
-	}
 }
