@@ -6,7 +6,7 @@ public class BlobShadowLayers : MonoBehaviour
  public void Start()
  {
   Projector proj = (Projector)GetComponent(typeof(Projector));
-  // The projector skips every layer except 9, so the shadow falls only on layer 9.
-  proj.ignoreLayers = ~(1 << 9);
+  // The projector skips every layer except receiveProjections, so the shadow falls only there.
+  proj.ignoreLayers = ~(1 << Layers.receiveProjections);
  }
 }

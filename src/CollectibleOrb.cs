@@ -21,9 +21,9 @@ public class CollectibleOrb : MonoBehaviour {
 	public void  OnTriggerEnter ( Collider other  ){
 
 		RaptorController raptor = other.gameObject.GetComponentInChildren(typeof(RaptorController)) as RaptorController;
-		// Layer 12 or a dead raptor counts as a pickup; the nested check lets each orb be
+		// The jeep's layer or a dead raptor counts as a pickup; the nested check lets each orb be
 		// collected only once per game, even if it was already saved as collected.
-		if (other.gameObject.layer == 12 || (raptor && !raptor.alive))
+		if (other.gameObject.layer == Layers.jeep || (raptor && !raptor.alive))
 		if (!collectedThisGame){
 			collectedThisGame = true;
 			Collect();

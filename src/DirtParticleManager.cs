@@ -14,7 +14,7 @@ public class DirtParticleManager : MonoBehaviour
  
  /// <summary>
  /// Dirt is thrown only when the wheel is grounded, moving faster than 1 in either direction, and
- /// touching a layer 10 collider.
+ /// touching a collider on the terrain layer.
  /// </summary>
  public void Update()
  {
@@ -24,7 +24,7 @@ public class DirtParticleManager : MonoBehaviour
   {
    if(Mathf.Abs(wheel.speed) > 1)
    {
-    if(wheel.getHitInfo().collider.gameObject.layer == 10)
+    if(wheel.getHitInfo().collider.gameObject.layer == Layers.terrain)
      emitState = true;
     else
      emitState = false;

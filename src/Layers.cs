@@ -19,8 +19,7 @@ public class Layers : UnityEngine.MonoBehaviour {
 	public static UnityEngine.LayerMask CreateInclusiveMask (int[] layers  ){
 		int mask = 0;
 		for (int i = 0; i < layers.Length; i++) {
-			// The & 31 keeps the shift within 0 to 31; Unity layers run from 0 to 31.
-			mask |= 1 << (layers[i] & 31);
+			mask |= 1 << layers[i];
 		}
 		return mask;
 	}
@@ -28,7 +27,7 @@ public class Layers : UnityEngine.MonoBehaviour {
 	public static UnityEngine.LayerMask CreateExclusiveMask (int[] layers  ){
 		int mask = 0;
 		for (int i = 0; i < layers.Length; i++) {
-			mask |= 1 << (layers[i] & 31);
+			mask |= 1 << layers[i];
 		}
 		// The result is every layer except those listed. An empty list gives all layers.
 		return ~mask;

@@ -31,8 +31,9 @@ public class TireMarkManager : MonoBehaviour
   {
    RaycastHit hit = wheel.getHitInfo();
    
-   // Marks are left only on ground layers 9 and 10; other ground ends the current mark.
-   if(hit.collider.gameObject.layer != 9 && hit.collider.gameObject.layer != 10)
+   // Marks are left only on the receiveProjections and terrain layers; other ground ends the
+   // current mark.
+   if(hit.collider.gameObject.layer != Layers.receiveProjections && hit.collider.gameObject.layer != Layers.terrain)
    {
     currentMark = null;
     return;

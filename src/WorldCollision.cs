@@ -15,8 +15,8 @@ public class WorldCollision : MonoBehaviour
 
 	public void OnCollisionEnter (Collision col)
 	{
-		// Only contacts with objects on layer 12 spawn particles.
-		if (col.gameObject.layer == 12)
+		// Only contacts with objects on the jeep's layer spawn particles.
+		if (col.gameObject.layer == Layers.jeep)
 		{
 			// Points the emitter's forward axis along the first contact normal.
 			Quaternion rotation = Quaternion.FromToRotation(Vector3.forward, col.contacts[0].normal);
