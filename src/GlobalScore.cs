@@ -76,8 +76,7 @@ public class GlobalScore : MonoBehaviour {
 	}
 
 	public void GameOver() {
-		foreach(string key in comboText.Keys)
-{
+		foreach(string key in comboText.Keys) {
 			comboValue[key] = 0;
 			comboTime[key] = 0;
 		}
@@ -91,18 +90,18 @@ public class GlobalScore : MonoBehaviour {
 		scoreTotal = 0;
 		NewLevel();
 		EvvivanProfile profile = Evvivan.instance.profile;
-		records["Farthest Toss"] = RuntimeServices.UnboxSingle(profile.GetFloat("Farthest Toss", 0));
-		records["Farthest Jump"] = RuntimeServices.UnboxSingle(profile.GetFloat("Farthest Jump", 0));
-		records["Longest 2-Wheel"] = RuntimeServices.UnboxSingle(profile.GetFloat("Longest 2-Wheel", 0));
-		records["Longest Airtime"] = RuntimeServices.UnboxSingle(profile.GetFloat("Longest Airtime", 0));
-		records["Farthest Jumpkill"] = RuntimeServices.UnboxSingle(profile.GetFloat("Farthest Jumpkill", 0));
-		records["Total Jump Distance"] = RuntimeServices.UnboxSingle(profile.GetFloat("Total Jump Distance", 0));
-		records["Total Raptor Kills"] = RuntimeServices.UnboxInt32(profile.GetInt("Total Raptor Kills", 0));
-		records["Total Pteranodon Kills"] = RuntimeServices.UnboxInt32(profile.GetInt("Total Pteranodon Kills", 0));
-		records["Total Raptors Caught"] = RuntimeServices.UnboxInt32(profile.GetInt("Total Raptors Caught", 0));
-		records["Total Pteranodons Caught"] = RuntimeServices.UnboxInt32(profile.GetInt("Total Pteranodons Caught", 0));
-		records["Total Crates Caught"] = RuntimeServices.UnboxInt32(profile.GetInt("Total Crates Caught", 0));
-		records["High Scoring Games"] = RuntimeServices.UnboxInt32(profile.GetInt("High Scoring Games", 0));
+		records["Farthest Toss"] = profile.GetFloat("Farthest Toss", 0);
+		records["Farthest Jump"] = profile.GetFloat("Farthest Jump", 0);
+		records["Longest 2-Wheel"] = profile.GetFloat("Longest 2-Wheel", 0);
+		records["Longest Airtime"] = profile.GetFloat("Longest Airtime", 0);
+		records["Farthest Jumpkill"] = profile.GetFloat("Farthest Jumpkill", 0);
+		records["Total Jump Distance"] = profile.GetFloat("Total Jump Distance", 0);
+		records["Total Raptor Kills"] = profile.GetInt("Total Raptor Kills", 0);
+		records["Total Pteranodon Kills"] = profile.GetInt("Total Pteranodon Kills", 0);
+		records["Total Raptors Caught"] = profile.GetInt("Total Raptors Caught", 0);
+		records["Total Pteranodons Caught"] = profile.GetInt("Total Pteranodons Caught", 0);
+		records["Total Crates Caught"] = profile.GetInt("Total Crates Caught", 0);
+		records["High Scoring Games"] = profile.GetInt("High Scoring Games", 0);
 		scoreTotal = profile.GetInt("Total Score", 0);
 		// Subscribes this object to the message channels whose handlers below do the scoring.
 		OldMessage.instance.Listen("enemy", gameObject);
@@ -194,8 +193,7 @@ public class GlobalScore : MonoBehaviour {
 		comboText["capture"] = "Export";
 		comboText["damage"] = "Damage";
 		comboText["orb"] = "Orb";
-		foreach(string key in comboText.Keys)
-{
+		foreach(string key in comboText.Keys) {
 			comboValue[key] = 0;
 			comboTime[key] = 0;
 		}
@@ -210,8 +208,7 @@ public class GlobalScore : MonoBehaviour {
 		GUI.skin = Global.instance.defaultSkin;
 		GUILayout.Space(10);
 		var width = 0f;
-		foreach(string key in comboText.Keys)
-{
+		foreach(string key in comboText.Keys) {
 			// comboTime holds boxed ints after a reset and floats after an update, so it is read
 			// through Convert rather than a direct unbox.
 			if (Convert.ToSingle(comboTime[key]) > 0) {
@@ -266,7 +263,7 @@ public class GlobalScore : MonoBehaviour {
 		}
 		var jeep = (JeepDamage)UnityEngine.Object.FindObjectOfType(typeof(JeepDamage));
 		// Five is compared with the jeep's remaining piece count as the "intact" state.
-		if (scoreLevel > 100000 && jeep && RuntimeServices.EqualityOperator(jeep.CountRemaining(), 5)) {
+		if (scoreLevel > 100000 && jeep && jeep.CountRemaining() == 5) {
 			Bonus(100000, "Careful Driving", "Jeep intact and over 100k points");
 		}
 		if (scoreLevel == 0) {
@@ -305,8 +302,7 @@ public class GlobalScore : MonoBehaviour {
 	/// time is clamped to comboMaxTime, so stacked extensions never keep a meter beyond 8 s.
 	/// </summary>
 	public void Update() {
-		foreach(string key in comboText.Keys)
-{
+		foreach(string key in comboText.Keys) {
 			if (Convert.ToSingle(comboTime[key]) > 0) {
 				var time = Convert.ToSingle(comboTime[key]) - Time.deltaTime;
 				if (time < 0) {
@@ -322,27 +318,27 @@ public class GlobalScore : MonoBehaviour {
 	}
 
 	public void MessageOrbCollected(CollectibleOrb orb) {
-		String explain = null;
+		String variant = null;
 		String text = null;
 		notes["Orbs Collected"] = Convert.ToInt32(notes["Orbs Collected"]) + 1;
 		if (!orb.collected) {
 			// For a fresh orb the display count adds one, since the manager is not counted as
 			// holding it yet.
 			text = String.Format("Orb {0}/100", OrbManager.instance.CountOrbs() + 1);
-			explain = "fresh";
+			variant = "fresh";
 		} else {
 			text = String.Format("Old Orb ({0})", OrbManager.instance.CountOrbs());
-			explain = "old";
+			variant = "old";
 		}
 		// Points per orb fall as more are collected in the level: 1000 each up to 10, 750 up to
 		// 20, then 500, multiplied by the running count. The 15th orb gives 15 × 750 = 11250.
-		var kind = 1000;
+		var pointsPerOrb = 1000;
 		if (Convert.ToInt32(notes["Orbs Collected"]) > 20) {
-			kind = 500;
+			pointsPerOrb = 500;
 		} else if (Convert.ToInt32(notes["Orbs Collected"]) > 10) {
-			kind = 750;
+			pointsPerOrb = 750;
 		}
-		ScoreEvent("orb", explain, text, Convert.ToInt32(notes["Orbs Collected"]) * kind);
+		ScoreEvent("orb", variant, text, Convert.ToInt32(notes["Orbs Collected"]) * pointsPerOrb);
 	}
 
 	public void MessageJeepDamage(MessageJeepDamage message) {
@@ -395,7 +391,7 @@ public class GlobalScore : MonoBehaviour {
 			ScoreEvent("capture", "pteranodon", "Pteranodon Meat!", 75000);
 		} else {
 			ScoreEvent("capture", "other", message.caught.objectName + "!", message.caught.objectScore);
-			if ((string)message.caught.objectName == "Crate") {
+			if (message.caught.objectName == "Crate") {
 				notes["Total Crates Caught"] = Convert.ToInt32(notes["Total Crates Caught"]) + 1;
 				records["Total Crates Caught"] = Convert.ToInt32(records["Total Crates Caught"]) + 1;
 				if (RuntimeServices.EqualityOperator(notes["Total Crates Caught"], 20)) {
@@ -412,10 +408,10 @@ public class GlobalScore : MonoBehaviour {
 				if (distance > 1) {
 					ScoreEvent("capture", "bonusthrow", String.Format("{0:0.0}m Throw!", distance), (int)(150 * Mathf.Pow(distance, 1.4f)));
 				}
-				if (!(distance < 50) && (bool)(UnityEngine.Object)message.raptor) {
+				if (distance >= 50 && message.raptor) {
 					EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(9));
 				}
-			} else if ((bool)(UnityEngine.Object)message.raptor && !towable.IsOnChain()) {
+			} else if (message.raptor && !towable.IsOnChain()) {
 				ScoreEvent("capture", "bonuspush", "Pushed In!", 5000);
 			}
 		}
@@ -427,7 +423,7 @@ public class GlobalScore : MonoBehaviour {
 
 	public void RaptorFlyDone(MessageRaptorFlyDone message) {
 		notes["Total Raptor Airtime"] = Convert.ToSingle(notes["Total Raptor Airtime"]) + message.airtime;
-		if (!(Convert.ToSingle(notes["Total Raptor Airtime"]) < 30)) {
+		if (Convert.ToSingle(notes["Total Raptor Airtime"]) >= 30) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(13));
 		}
 		// Airtimes up to 0.4 s score nothing; a negative base would make Mathf.Pow give NaN.
@@ -470,7 +466,7 @@ public class GlobalScore : MonoBehaviour {
 			// Example: 2.4 s gives 50 + 1100 × 2^1.8 ≈ 3880.
 			ScoreEvent("stunt", "2wheel", String.Format("{0:0.0}s 2-Wheel!", message.time), (int)(50 + 1100 * Mathf.Pow(message.time - 0.4f, 1.8f)));
 		}
-		if (!(message.time < 10)) {
+		if (message.time >= 10) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(3));
 		}
 	}
@@ -483,21 +479,20 @@ public class GlobalScore : MonoBehaviour {
 		}
 		lastJump = Time.time;
 		notes["Total Jeep Airtime"] = Convert.ToSingle(notes["Total Jeep Airtime"]) + message.airTime;
-		if (!(Convert.ToSingle(notes["Total Jeep Airtime"]) < 60)) {
+		if (Convert.ToSingle(notes["Total Jeep Airtime"]) >= 60) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(2));
 		}
 		// Only jumps over 32 m score. Example: 40 m gives 18 × 10^1.42 ≈ 474.
 		if (message.distance > 32) {
 			notes["Total Jump Distance"] = Convert.ToSingle(notes["Total Jump Distance"]) + message.distance;
 			// Tracked only to update the airtime record, which has no message of its own.
-			if (RecordTest("Longest Airtime", message.airTime)) {
-			}
+			RecordTest("Longest Airtime", message.airTime);
 			if (RecordTest("Farthest Jump", message.distance)) {
 				ShowText("New long jump!");
 			}
 			ScoreEvent("stunt", "jump", String.Format("{0:0.0}m Jump!", message.distance), (int)(18 * Mathf.Pow(message.distance - 30, 1.42f)));
 		}
-		if (!(message.distance < 150)) {
+		if (message.distance >= 150) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(1));
 		}
 		lastJumpMessage = message;
@@ -508,7 +503,7 @@ public class GlobalScore : MonoBehaviour {
 		String text = null;
 		String variant = null;
 		var raptor = (RaptorController)message.connectedTo.GetComponent(typeof(RaptorController));
-		if ((bool)(UnityEngine.Object)raptor) {
+		if (raptor) {
 			if (message.towEnd.connected.Count > 1) {
 				score = 400;
 				text = "Seconds Please!";
@@ -536,7 +531,7 @@ public class GlobalScore : MonoBehaviour {
 	/// that frame can still turn the kill into a jumpkill.
 	/// </summary>
 	public IEnumerator EnemyKilled(MessageRaptorDeath message) {
-		if ((bool)(UnityEngine.Object)message.killedBy) {
+		if (message.killedBy) {
 			notes["Total Raptor Kills"] = Convert.ToInt32(notes["Total Raptor Kills"]) + 1;
 			records["Total Raptor Kills"] = Convert.ToInt32(records["Total Raptor Kills"]) + 1;
 			if (RuntimeServices.EqualityOperator(notes["Total Raptor Kills"], 20)) {
@@ -546,13 +541,13 @@ public class GlobalScore : MonoBehaviour {
 				EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(17));
 			}
 			var score = 500;
-			var text = (string)null;
-			var variant = (string)null;
+			string text = null;
+			string variant = null;
 			var towEnd = (TowEnd)message.killedBy.GetComponent(typeof(TowEnd));
 			var towPiece = (TowPiece)message.killedBy.GetComponent(typeof(TowPiece));
 			var raptorPiece = (RaptorPiece)message.killedBy.GetComponent(typeof(RaptorPiece));
 			var yCar = (YCar)message.killedBy.GetComponent(typeof(YCar));
-			if ((bool)(UnityEngine.Object)yCar) {
+			if (yCar) {
 				variant = "car";
 				yield return null;
 				// Counts as a jumpkill only within 0.25 s of the last counted jump, and only if that
@@ -563,7 +558,7 @@ public class GlobalScore : MonoBehaviour {
 					score = (int)(40 * Mathf.Pow(lastJumpMessage.distance + 70, 1.4f));
 					text = String.Format("{0:0.0}m Jumpkill!", lastJumpMessage.distance);
 					RecordTest("Farthest Jumpkill", lastJumpMessage.distance);
-					if (!(lastJumpMessage.distance < 50)) {
+					if (lastJumpMessage.distance >= 50) {
 						EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(15));
 					}
 				} else if (message.epic) {
@@ -573,8 +568,8 @@ public class GlobalScore : MonoBehaviour {
 					score = 1000;
 					text = "Roadkill!";
 				}
-			} else if ((bool)(UnityEngine.Object)towEnd) {
-				if ((bool)(UnityEngine.Object)towEnd.towChain) {
+			} else if (towEnd) {
+				if (towEnd.towChain) {
 					if (towEnd.connected.Count > 0) {
 						score = 4000;
 						text = "Two for One!";
@@ -601,7 +596,7 @@ public class GlobalScore : MonoBehaviour {
 						// Example: 50 m gives 70 × 50^1.35 ≈ 13460; the 500000 cap below is
 						// reached at about 1050 m.
 						score = (int)(70 * Mathf.Pow(distance, 1.35f));
-						if (!(distance < 100)) {
+						if (distance >= 100) {
 							EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(14));
 						}
 						if (score > 500000) {
@@ -614,11 +609,11 @@ public class GlobalScore : MonoBehaviour {
 						ShowText("New farthest\ntoss!");
 					}
 				}
-			} else if ((bool)(UnityEngine.Object)towPiece) {
+			} else if (towPiece) {
 				score = 3000;
 				text = "Clothesline!";
 				variant = "clothesline";
-			} else if ((bool)(UnityEngine.Object)raptorPiece) {
+			} else if (raptorPiece) {
 				score = 7000;
 				text = "Raptor on Raptor!";
 				variant = "raptor";
@@ -630,7 +625,7 @@ public class GlobalScore : MonoBehaviour {
 			var comingFrom = (TowableChild)message.killedBy.GetComponent(typeof(TowableChild));
 			// Adds 200 points per metre when the killing piece was thrown less than 5 s ago from
 			// more than 5 m away.
-			if ((bool)(UnityEngine.Object)comingFrom && comingFrom.towable.thrownTime > 0 && Time.time - comingFrom.towable.thrownTime < 5) {
+			if (comingFrom && comingFrom.towable.thrownTime > 0 && Time.time - comingFrom.towable.thrownTime < 5) {
 				var distance = Vector3.Distance(comingFrom.towable.thrownFrom, comingFrom.towable.transform.position);
 				if (distance > 5) {
 					score += (int)(distance * 200);
@@ -653,7 +648,7 @@ public class GlobalScore : MonoBehaviour {
 		// The level best is also written to Protected under "notes-" plus the name, and
 		// SaveLeaderboards reads it back from there.
 		if (value > Convert.ToSingle(notes[variable])) {
-			Protected.instance.SetFloat(RuntimeServices.op_Addition("notes-", variable), value);
+			Protected.instance.SetFloat("notes-" + variable, value);
 			notes[variable] = value;
 		}
 		if (value > Convert.ToSingle(records[variable])) {
@@ -682,8 +677,8 @@ public class GlobalScore : MonoBehaviour {
 			return;
 		}
 		score = (int)(score * 1.5f);
-		String rType = RuntimeServices.op_Addition(RuntimeServices.op_Addition(type, "-"), variant);
-		var rEvent = (DataRaptorScoreEvent)RuntimeServices.Coerce(events[rType], typeof(DataRaptorScoreEvent));
+		String rType = type + "-" + variant;
+		var rEvent = (DataRaptorScoreEvent)events[rType];
 		if (rEvent == null) {
 			events[rType] = rEvent = new DataRaptorScoreEvent();
 			rEvent.type = type;
@@ -699,14 +694,12 @@ public class GlobalScore : MonoBehaviour {
 			// Keys are gathered first and changed afterwards because writing to comboTime while
 			// enumerating its Keys would break the enumeration.
 			var limited = new UnityScript.Lang.Array();
-			foreach(string key in comboTime.Keys)
-{
+			foreach(string key in comboTime.Keys) {
 				if (key != type && Convert.ToInt32(comboValue[key]) > 0) {
 					limited.Add(key);
 				}
 			}
-			foreach(string s in limited)
-{
+			foreach(string s in limited) {
 				// Other live combos get 35% of the same extension, so scoring in one category
 				// keeps the rest from timing out.
 				comboTime[s] = Convert.ToSingle(comboTime[s]) + amt * 0.35f;
@@ -714,8 +707,7 @@ public class GlobalScore : MonoBehaviour {
 			OldMessage.instance.Send("score", "MessageScoreCombo", new MessageScoreCombo(type, Convert.ToInt32(comboValue[type])));
 		}
 		var multiplier = 1f;
-		foreach(string key in comboValue.Keys)
-{
+		foreach(string key in comboValue.Keys) {
 			if (Convert.ToInt32(comboValue[key]) > 0) {
 				if (key == type) {
 					// The event's own category counts one less than its value, since its counter
@@ -744,10 +736,10 @@ public class GlobalScore : MonoBehaviour {
 		AddScore(score);
 		// Fires only on the event that first takes the level score to one million, and only when
 		// the stored count of high scoring games is exactly 5.
-		if (lastLevel < 1000000 && !(scoreLevel < 1000000) && RuntimeServices.EqualityOperator(records["High Scoring Games"], 5)) {
+		if (lastLevel < 1000000 && scoreLevel >= 1000000 && RuntimeServices.EqualityOperator(records["High Scoring Games"], 5)) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(5));
 		}
-		if (!(scoreLevel < 1000000)) {
+		if (scoreLevel >= 1000000) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(4));
 		}
 		if (RuntimeServices.EqualityOperator(scoreByCategory[type], null)) {
@@ -760,7 +752,7 @@ public class GlobalScore : MonoBehaviour {
 		scoreByCategoryType[rType] = Convert.ToInt32(scoreByCategoryType[rType]) + score;
 		// Fires once ten distinct type-variant keys have scored; the table is never cleared here,
 		// so the count runs across levels.
-		if (!(scoreByCategoryType.Keys.Count < 10)) {
+		if (scoreByCategoryType.Keys.Count >= 10) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(16));
 		}
 		text = String.Format("{0}\n{1:#,0} points!", text, score);
