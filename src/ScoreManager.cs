@@ -80,7 +80,7 @@ public class ScoreManager : MonoBehaviour
     /// </summary>
     public void Score_ComboDone(ScoreCombo combo)
     {
-        var flag = false;
+        var otherComboRunning = false;
         ScoreCombo[] combos = this.keeper.combos;
         checked
         {
@@ -89,10 +89,10 @@ public class ScoreManager : MonoBehaviour
                 ScoreCombo scoreCombo = combos[i];
                 if (scoreCombo != combo && scoreCombo.currentCombo > 0)
                 {
-                    flag = true;
+                    otherComboRunning = true;
                 }
             }
-            if (!flag)
+            if (!otherComboRunning)
             {
                 this.raptorCaptureCombo = 0;
             }
@@ -121,8 +121,8 @@ public class ScoreManager : MonoBehaviour
                     // The time is clamped to at least 0.5, so a running meter never shrinks to
                     // nothing. With maxDisplay 4, a time of 2 gives 2 / 4 * 256 = 128 px, and
                     // anything under 0.5 gives 32 px.
-                    float num = (Mathf.Clamp(scoreCombo.currentTime, 0.5f, scoreCombo.maxDisplay) / scoreCombo.maxDisplay) * 256f;
-                    GUILayout.Box(string.Format("{0}x {1}", scoreCombo.currentCombo, scoreCombo.name), "meter", GUILayout.Width(num));
+                    float width = (Mathf.Clamp(scoreCombo.currentTime, 0.5f, scoreCombo.maxDisplay) / scoreCombo.maxDisplay) * 256f;
+                    GUILayout.Box(string.Format("{0}x {1}", scoreCombo.currentCombo, scoreCombo.name), "meter", GUILayout.Width(width));
                 }
             }
         }
@@ -207,24 +207,24 @@ public class ScoreManager : MonoBehaviour
     /// </summary>
     public void MessageOrbCollected(CollectibleOrb orb)
     {
-        string text = null;
-        string text2;
+        string variant = null;
+        string text;
         RecordKeeper.use.AddTo("Orbs Picked Up");
         checked
         {
             if (!orb.collected)
             {
                 // Adds one so the label counts the orb being picked up now.
-                text2 = string.Format("Orb {0}/100", OrbManager.instance.CountOrbs() + 1);
-                text = "fresh";
+                text = string.Format("Orb {0}/100", OrbManager.instance.CountOrbs() + 1);
+                variant = "fresh";
             }
             else
             {
-                text2 = string.Format("Old Orb ({0})", OrbManager.instance.CountOrbs());
-                text = "old";
+                text = string.Format("Old Orb ({0})", OrbManager.instance.CountOrbs());
+                variant = "old";
             }
             var points = 1000;
-            this.ScoreEvent("orb", text, text2, points);
+            this.ScoreEvent("orb", variant, text, points);
         }
     }
 
@@ -234,14 +234,14 @@ public class ScoreManager : MonoBehaviour
     /// </summary>
     public void MessageJeepDamage(MessageJeepDamage message)
     {
-        var variant = (string)null;
-        float num = 100;
-        var text = (string)null;
+        string variant = null;
+        float score = 100;
+        string text = null;
         checked
         {
             if (message.piecesLeft == 0)
             {
-                num = 20000;
+                score = 20000;
                 text = "Trashed the Jeep!";
                 variant = "brokeall";
                 EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(12));
@@ -249,16 +249,16 @@ public class ScoreManager : MonoBehaviour
             else if (message.destroyed)
             {
                 variant = "gone";
-                num = 1750;
+                score = 1750;
                 text = string.Format("Destroyed {0}!", message.name);
             }
             else
             {
                 variant = "broke";
-                num = 750;
+                score = 750;
                 text = string.Format("Broken {0}!", message.name);
             }
-            this.ScoreEvent("damage", variant, text, (int)num);
+            this.ScoreEvent("damage", variant, text, (int)score);
         }
     }
 
@@ -291,7 +291,7 @@ public class ScoreManager : MonoBehaviour
                 {
                     EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(20));
                 }
-                this.raptorCaptureCombo = this.raptorCaptureCombo + 1;
+                this.raptorCaptureCombo++;
                 // Fires only on the third capture of a streak; later captures in the same streak
                 // do not repeat it.
                 if (this.raptorCaptureCombo == 3)
@@ -324,14 +324,14 @@ public class ScoreManager : MonoBehaviour
                 // within 5 s of that throw.
                 if (towable.thrownTime > 0 && Time.time - towable.thrownTime < 5f)
                 {
-                    float num = Vector3.Distance(towable.transform.position, towable.thrownFrom);
-                    if (num > 1f)
+                    float distance = Vector3.Distance(towable.transform.position, towable.thrownFrom);
+                    if (distance > 1f)
                     {
                         // A 10 m throw gives 150 * 10^1.4 ≈ 3767 points. Throws of 1 m or less
                         // give no bonus.
-                        this.ScoreEvent("capture", "bonusthrow", string.Format("{0:0.0}m Throw!", num), (int)(150f * Mathf.Pow(num, 1.4f)));
+                        this.ScoreEvent("capture", "bonusthrow", string.Format("{0:0.0}m Throw!", distance), (int)(150f * Mathf.Pow(distance, 1.4f)));
                     }
-                    if (num >= 50f && message.raptor)
+                    if (distance >= 50f && message.raptor)
                     {
                         EvvivanAchievements.instance.StartCoroutine_Auto(EvvivanAchievements.instance.Did(9));
                     }
@@ -366,23 +366,23 @@ public class ScoreManager : MonoBehaviour
 
     public void StuntRotation(MessageStuntRotation message)
     {
-        float num = 100;
-        var text = (string)null;
-        string text2;
+        float score = 100;
+        string text = null;
+        string variant;
         checked
         {
             // The limits are strict, so exactly 720 falls to the 360 tier and exactly 360 to the
             // 180 tier. Rolls of 180 or less score nothing.
             if (message.rotationAbs > 720)
             {
-                text2 = "720";
-                num = 20000;
+                variant = "720";
+                score = 20000;
                 text = "Epic Roll!";
             }
             else if (message.rotationAbs > 360)
             {
-                text2 = "360";
-                num = 7000;
+                variant = "360";
+                score = 7000;
                 text = "Super Roll!";
             }
             else
@@ -391,11 +391,11 @@ public class ScoreManager : MonoBehaviour
                 {
                     return;
                 }
-                text2 = "180";
-                num = 3000;
+                variant = "180";
+                score = 3000;
                 text = "Barrel Roll!";
             }
-            this.ScoreEvent("stunt", text2, text, (int)num);
+            this.ScoreEvent("stunt", variant, text, (int)score);
         }
     }
 
@@ -411,16 +411,16 @@ public class ScoreManager : MonoBehaviour
             }
             if (message.time > 1.4f)
             {
-                var num = RecordKeeper.use.Save("Longest 2-Wheel", message.time);
+                var recordScope = RecordKeeper.use.Save("Longest 2-Wheel", message.time);
                 // A result above 2 from Save is treated as a new record.
-                if (num > 2)
+                if (recordScope > 2)
                 {
                     this.ShowText("New longest 2-Wheel!");
                 }
                 // The exponent runs from 1.15 at 10 s down to 0.8 at 20 s, which flattens the
                 // growth of long runs.
-                var num2 = Helpers.RemapRange(message.time, 10f, 20f, 1.15f, 0.8f);
-                this.ScoreEvent("stunt", "2wheel", string.Format("{0:0.0}s 2-Wheel!", message.time), (int)(50f + 4200f * Mathf.Pow(message.time - 0.2f, num2)));
+                var exponent = Helpers.RemapRange(message.time, 10f, 20f, 1.15f, 0.8f);
+                this.ScoreEvent("stunt", "2wheel", string.Format("{0:0.0}s 2-Wheel!", message.time), (int)(50f + 4200f * Mathf.Pow(message.time - 0.2f, exponent)));
             }
             if (message.time >= 10f)
             {
@@ -477,7 +477,7 @@ public class ScoreManager : MonoBehaviour
 
     public void ChainConnect(MessageChainConnect message)
     {
-        float num = 100;
+        float score = 100;
         string text = null;
         string variant;
         var raptorController = (RaptorController)message.connectedTo.GetComponent(typeof(RaptorController));
@@ -488,13 +488,13 @@ public class ScoreManager : MonoBehaviour
                 // A count above one means another raptor was already on this tow end.
                 if (message.towEnd.connected.Count > 1)
                 {
-                    num = 400;
+                    score = 400;
                     text = "Seconds Please!";
                     variant = "second";
                 }
                 else
                 {
-                    num = 200;
+                    score = 200;
                     text = "Raptor Pickup!";
                     variant = "raptor";
                 }
@@ -504,7 +504,7 @@ public class ScoreManager : MonoBehaviour
                 text = "Pickup!";
                 variant = "other";
             }
-            this.ScoreEvent("pickup", variant, text, (int)num);
+            this.ScoreEvent("pickup", variant, text, (int)score);
         }
     }
 
@@ -664,18 +664,18 @@ public class ScoreManager : MonoBehaviour
     {
         if (!GameLevel.instance.gamePlaying)
         {
-            return default(DataScoreEvent);
+            return null;
         }
         if (GameLevel.instance.playerCar.transformC.position.y < -100f)
         {
-            return default(DataScoreEvent);
+            return null;
         }
         checked
         {
             // The cap applies after the multiplier: with a multiplier of 1.5, 400000 becomes
             // 600000 and is cut to 500000. The checked cast throws if the product overflows an
             // int.
-            points = (int)((float)points * this.scoreUniversalMultiply);
+            points = (int)(points * this.scoreUniversalMultiply);
             if (points > 500000)
             {
                 points = 500000;
