@@ -1,41 +1,40 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageCatcher
 {
-	public  Catchable caught;
-	public  Catcher catcher;
-	public  RaptorRagdoll raptor;
-	public  RaptorController liveRaptor;
-	public  PteranodonRagdoll pteranodon;
-	public  Towable towable;
+	public Catchable caught;
+	public Catcher catcher;
+	public RaptorRagdoll raptor;
+	public RaptorController liveRaptor;
+	public PteranodonRagdoll pteranodon;
+	public Towable towable;
 
 	public MessageCatcher(Catchable caught, Catcher catcher)
 	{
 		this.caught = caught;
 		this.catcher = catcher;
 		// The first match returns, so at most one of raptor or pteranodon is set.
-		RaptorPiece val = (RaptorPiece)caught.GetComponent(typeof(RaptorPiece));
-		PteranodonPiece val2 = (PteranodonPiece)caught.GetComponent(typeof(PteranodonPiece));
-		if ((bool)val)
+		RaptorPiece raptorPiece = (RaptorPiece)caught.GetComponent(typeof(RaptorPiece));
+		PteranodonPiece pteranodonPiece = (PteranodonPiece)caught.GetComponent(typeof(PteranodonPiece));
+		if (raptorPiece)
 		{
-			towable = (Towable)val.ragdollController.GetComponent(typeof(Towable));
-			raptor = val.ragdollController;
+			towable = (Towable)raptorPiece.ragdollController.GetComponent(typeof(Towable));
+			raptor = raptorPiece.ragdollController;
 			return;
 		}
-		if ((bool)val2)
+		if (pteranodonPiece)
 		{
-			towable = (Towable)val2.ragdollController.GetComponent(typeof(Towable));
-			pteranodon = val2.ragdollController;
+			towable = (Towable)pteranodonPiece.ragdollController.GetComponent(typeof(Towable));
+			pteranodon = pteranodonPiece.ragdollController;
 			return;
 		}
 		// Checked only when neither creature piece is found; with no match, towable stays null.
-		TowableChild val3 = (TowableChild)caught.GetComponent(typeof(TowableChild));
-		if ((bool)val3)
+		TowableChild towableChild = (TowableChild)caught.GetComponent(typeof(TowableChild));
+		if (towableChild)
 		{
-			towable = val3.towable;
+			towable = towableChild.towable;
 		}
 	}
 }

@@ -1,13 +1,12 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageChainConnect
 {
-	public  TowChain towChain;
-	public  TowEnd towEnd;
-	public  Towable connectedTo;
+	public TowChain towChain;
+	public TowEnd towEnd;
+	public Towable connectedTo;
 
 	/// <summary>
 	/// All three references are stored as passed, with no null checks.

@@ -1,13 +1,12 @@
 using System;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageJeepDamage
 {
-	public  string name;
-	public  int id = 0;
-	public  bool destroyed = false;
-	public  int piecesLeft = 0;
+	public string name;
+	public int id = 0;
+	public bool destroyed = false;
+	public int piecesLeft = 0;
 
 	/// <summary>
 	/// Stored as given; destroyed and piecesLeft are not checked against each other.

@@ -1,16 +1,15 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessagePteranodonDeath
 {
-	public  PteranodonController pteranodon;
-	public  PteranodonRagdoll ragdoll;
-	public  Rigidbody killedBy;
-	public  Vector3 position;
-	public  float impact;
-	public  bool epic = false;
+	public PteranodonController pteranodon;
+	public PteranodonRagdoll ragdoll;
+	public Rigidbody killedBy;
+	public Vector3 position;
+	public float impact;
+	public bool epic = false;
 
 	public MessagePteranodonDeath(PteranodonController pteranodon, PteranodonRagdoll ragdoll, Rigidbody killedBy, float impact)
 	{

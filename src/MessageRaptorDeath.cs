@@ -1,16 +1,15 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageRaptorDeath
 {
-	public  RaptorController raptor;
-	public  RaptorRagdoll ragdoll;
-	public  Rigidbody killedBy;
-	public  Vector3 position;
-	public  float impact;
-	public  bool epic = false;
+	public RaptorController raptor;
+	public RaptorRagdoll ragdoll;
+	public Rigidbody killedBy;
+	public Vector3 position;
+	public float impact;
+	public bool epic = false;
 
 	public MessageRaptorDeath(RaptorController raptor, RaptorRagdoll ragdoll, Rigidbody killedBy, float impact)
 	{

@@ -4,11 +4,11 @@ using UnityEngine;
 [Serializable]
 public class MessageRaptorFlyDone
 {
-	public  float airtime;
-	public  float distance;
-	public  RaptorRagdoll raptor;
-	public  RaptorAirTracker tracker;
-	public  Transform transform;
+	public float airtime;
+	public float distance;
+	public RaptorRagdoll raptor;
+	public RaptorAirTracker tracker;
+	public Transform transform;
 
 	public MessageRaptorFlyDone(RaptorAirTracker tracker)
 	{

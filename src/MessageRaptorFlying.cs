@@ -4,9 +4,9 @@ using UnityEngine;
 [Serializable]
 public class MessageRaptorFlying
 {
-	public  RaptorRagdoll raptor;
-	public  RaptorAirTracker tracker;
-	public  Transform transform;
+	public RaptorRagdoll raptor;
+	public RaptorAirTracker tracker;
+	public Transform transform;
 
 	public MessageRaptorFlying(RaptorAirTracker tracker)
 	{

@@ -1,11 +1,10 @@
 using System;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageScoreCombo
 {
-	public  string type;
-	public  int count = 0;
+	public string type;
+	public int count = 0;
 
 	/// <summary>
 	/// Stored as given, with no range check on count.

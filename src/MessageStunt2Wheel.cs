@@ -1,12 +1,11 @@
 using System;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageStunt2Wheel
 {
-	public  float time;
-	public  bool best;
-	public  float distance;
+	public float time;
+	public bool best;
+	public float distance;
 
 	/// <summary>
 	/// Stored unchanged; the caller decides whether best is set.

@@ -1,20 +1,18 @@
 using System;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageStuntJump
 {
-	public  float airTime;
-	public  bool bestAirTime;
-	public  float distance;
-	public  bool bestDistance;
+	public float airTime;
+	public bool bestAirTime;
+	public float distance;
+	public bool bestDistance;
 
-	public MessageStuntJump(float fAirTime, float fDistance, bool bBestAirTime, object bBestDistance)
+	public MessageStuntJump(float fAirTime, float fDistance, bool bBestAirTime, bool bBestDistance)
 	{
 		airTime = fAirTime;
 		distance = fDistance;
 		bestAirTime = bBestAirTime;
-		// This flag arrives boxed as object and is unboxed here.
-		bestDistance = RuntimeServices.UnboxBoolean(bBestDistance);
+		bestDistance = bBestDistance;
 	}
 }

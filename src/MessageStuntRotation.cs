@@ -1,12 +1,11 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MessageStuntRotation
 {
-	public  float rotation;
-	public  float rotationAbs;
+	public float rotation;
+	public float rotationAbs;
 
 	public MessageStuntRotation(float rotation)
 	{

@@ -8,7 +8,6 @@ namespace Boo.Lang.Runtime
     {
         public static float UnboxSingle(object value) => Convert.ToSingle(value);
         public static int UnboxInt32(object value) => Convert.ToInt32(value);
-        public static bool UnboxBoolean(object value) => Convert.ToBoolean(value);
 
         // The language's truth test: null, false, zero, an empty string and a destroyed engine object are false.
         public static bool ToBool(object value)
@@ -31,14 +30,6 @@ namespace Boo.Lang.Runtime
             if (IsNumber(lhs) && IsNumber(rhs)) return Convert.ToDouble(lhs) == Convert.ToDouble(rhs);
             return lhs.Equals(rhs);
         }
-
-        public static object Coerce(object value, Type toType)
-        {
-            if (value == null || toType.IsInstanceOfType(value)) return value;
-            return Convert.ChangeType(value, toType);
-        }
-
-        public static string op_Addition(string lhs, string rhs) => lhs + rhs;
 
         internal static bool IsNumber(object value) =>
             value is int || value is float || value is double || value is long || value is short || value is byte
