@@ -8,10 +8,6 @@ using UnityEngine;
 [Serializable]
 public class NameComparer : IComparer
 {
-    public NameComparer()
-    {
-    }
-
     public virtual int Compare(object trA, object trB)
     {
         return ((Component)trA).gameObject.name.CompareTo(((Component)trB).gameObject.name);

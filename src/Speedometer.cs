@@ -13,10 +13,6 @@ public class Speedometer : MonoBehaviour
 	private float desiredRotation;								//speedometer angle to be lerped towards
 	private float actualRotation;									//actual speedometer angle
 	
-	public Speedometer()
-    {
-    }
-
 	public void Start()
 	{
 		OldMessage.instance.Listen("car", gameObject);

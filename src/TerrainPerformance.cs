@@ -1,16 +1,15 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class TerrainPerformance : MonoBehaviour
 {
-	public  FPSCounter fpscounter;
-	public  Terrain terrain;
-	public  float updateRate;
-	public  float lowFPS = 20f;
-	public  float highFPS = 40f;
-	public  bool displayDebug = false;
+	public FPSCounter fpscounter;
+	public Terrain terrain;
+	public float updateRate;
+	public float lowFPS = 20f;
+	public float highFPS = 40f;
+	public bool displayDebug = false;
 	private int nextTerrainChange = 0;
 	private float nextUpdate = 0f;
 	private float origDetailDist = 0f;
@@ -22,9 +21,9 @@ public class TerrainPerformance : MonoBehaviour
 	{
 		// With either reference missing, nothing is recorded and the stored originals stay at
 		// zero.
-		if (!(bool)fpscounter || !(bool)terrain)
+		if (!fpscounter || !terrain)
 		{
-			Debug.Log((object)"Missing References in Terrain Performance!");
+			Debug.Log("Missing References in Terrain Performance!");
 		}
 		else
 		{

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class TerrainPerformanceStatic : MonoBehaviour
@@ -15,49 +14,49 @@ public class TerrainPerformanceStatic : MonoBehaviour
 	/// where those digits follow other characters.
 	/// </summary>
 	private string[] slowIntelCards = new string[] {" 915", " 945", " 965", " broadwater", " gma 900", " gma 950", " gma x3100", " 82915", " 82945", " 946g", " g33/", " g965", " q35 ", " q965/"};
-	public  Shader shaderDetectFragmentPrograms;
-	public  GlowEffect glowEffect;
+	public Shader shaderDetectFragmentPrograms;
+	public GlowEffect glowEffect;
 
 	public void Start ()
 	{
-		Terrain val = (Terrain)UnityEngine.Object.FindObjectOfType(typeof(Terrain));
+		Terrain terrain = (Terrain)FindObjectOfType(typeof(Terrain));
 		// Without a terrain or the test shader, the component disables itself and changes nothing.
-		if (!val || !(bool)shaderDetectFragmentPrograms)
+		if (!terrain || !shaderDetectFragmentPrograms)
 		{
-			Debug.Log((object)"Missing References in Terrain Performance!");
+			Debug.Log("Missing References in Terrain Performance!");
 			enabled = false;
 		}
 		else
 		{
-			// Each check can set the flag on its own and logs its reason; later checks still run.
-			bool flag = false;
+			// Each check can set slowCard on its own and logs its reason; later checks still run.
+			bool slowCard = false;
 			if (!shaderDetectFragmentPrograms.isSupported)
 			{
-				Debug.Log((object)"Old graphics card detected");
-				flag = true;
+				Debug.Log("Old graphics card detected");
+				slowCard = true;
 			}
 			// Both strings are lowercased so the vendor and card matching ignores case.
-			string lower = SystemInfo.graphicsDeviceName.ToLower();
-			string lower2 = SystemInfo.graphicsDeviceVendor.ToLower();
+			string deviceName = SystemInfo.graphicsDeviceName.ToLower();
+			string vendor = SystemInfo.graphicsDeviceVendor.ToLower();
 			// A card list applies only when the vendor string names that vendor.
-			if (lower2.Contains("intel") && StringContainsAny(lower, slowIntelCards))
+			if (vendor.Contains("intel") && StringContainsAny(deviceName, slowIntelCards))
 			{
-				Debug.Log((object)"Slow Intel card detected");
-				flag = true;
+				Debug.Log("Slow Intel card detected");
+				slowCard = true;
 			}
-			if (lower2.Contains("nvidia") && StringContainsAny(lower, slowNvidiaCards))
+			if (vendor.Contains("nvidia") && StringContainsAny(deviceName, slowNvidiaCards))
 			{
-				Debug.Log((object)"Slow NVIDIA card detected");
-				flag = true;
+				Debug.Log("Slow NVIDIA card detected");
+				slowCard = true;
 			}
-			if (flag)
+			if (slowCard)
 			{
 				// Pixel error rises by 10, tree distance halves (e.g. 2000 becomes 1000), and
 				// detail object distance becomes zero.
-				val.heightmapPixelError += 10f;
-				val.treeDistance *= 0.5f;
-				val.treeBillboardDistance *= 0.6f;
-				val.detailObjectDistance *= 0f;
+				terrain.heightmapPixelError += 10f;
+				terrain.treeDistance *= 0.5f;
+				terrain.treeBillboardDistance *= 0.6f;
+				terrain.detailObjectDistance *= 0f;
 				glowEffect.enabled = false;
 			}
 		}
@@ -68,8 +67,7 @@ public class TerrainPerformanceStatic : MonoBehaviour
 	/// </summary>
 	private static bool StringContainsAny(string str, string[] arr)
 	{
-		string[] array = arr;
-		foreach (string value in array)
+		foreach (string value in arr)
 		{
 			if (str.Contains(value))
 			{

@@ -4,13 +4,13 @@ using UnityEngine;
 [Serializable]
 public class WorldCollision : MonoBehaviour
 {
-	public  ParticleEmitter jeepHitParticles;
+	public ParticleEmitter jeepHitParticles;
 	public static MeshCollider meshColliderInstance;
 
 	public void Awake ()
 	{
 		// Each Awake overwrites this shared static, so the last instance to wake is kept.
-		meshColliderInstance = (MeshCollider)base.collider;
+		meshColliderInstance = (MeshCollider)collider;
 	}
 
 	public void OnCollisionEnter (Collision col)
@@ -20,7 +20,7 @@ public class WorldCollision : MonoBehaviour
 		{
 			// Points the emitter's forward axis along the first contact normal.
 			Quaternion rotation = Quaternion.FromToRotation(Vector3.forward, col.contacts[0].normal);
-			UnityEngine.Object.Instantiate(jeepHitParticles, col.contacts[0].point, rotation);
+			Instantiate(jeepHitParticles, col.contacts[0].point, rotation);
 		}
 	}
 }
