@@ -55,7 +55,7 @@ public class Catcher : MonoBehaviour {
 	public IEnumerator CatchRaptor(Catchable catchable, RaptorPiece rp) {
 		// Float up the raptor ragdoll
 		Catchable[] catches = new Catchable[rp.ragdollController.pieces.Length];
-		int _i = 0;
+		int i = 0;
 		Catchable newCatchable = null;
 		foreach (RaptorPiece piece in rp.ragdollController.pieces) {
 			piece.rigidbodyC.useGravity = false;
@@ -67,7 +67,7 @@ public class Catcher : MonoBehaviour {
 			Destroy(piece.GetComponent(typeof(Towable)));
 			
 			Catchable pieceCatchable = (Catchable) piece.GetComponent(typeof(Catchable));
-			catches[_i++] = pieceCatchable;
+			catches[i++] = pieceCatchable;
 			// Each piece gets its own pull strength between 4 and 17 (the int overload excludes
 			// 18), so the ragdoll spreads out as it rises.
 			pieceCatchable.speed = Random.Range(4, 18);
@@ -91,17 +91,17 @@ public class Catcher : MonoBehaviour {
 		
 		Catchable[] catches = new Catchable[pieces.Length];
 		Catchable newCatchable = null;
-		for (int _i = 0, end = pieces.Length; _i < end; _i++) {
-			pieces[_i].rigidbodyC.useGravity = false;
-			pieces[_i].rigidbodyC.drag = 30;
-			pieces[_i].rigidbodyC.angularDrag = 20;
+		for (int i = 0; i < pieces.Length; i++) {
+			pieces[i].rigidbodyC.useGravity = false;
+			pieces[i].rigidbodyC.drag = 30;
+			pieces[i].rigidbodyC.angularDrag = 20;
 			
-			newCatchable = (Catchable) pieces[_i].GetComponent(typeof(Catchable));
+			newCatchable = (Catchable) pieces[i].GetComponent(typeof(Catchable));
 			newCatchable.caught = true;
-			Destroy(pieces[_i].GetComponent(typeof(Towable)));
+			Destroy(pieces[i].GetComponent(typeof(Towable)));
 			
-			Catchable pieceCatchable = (Catchable) pieces[_i].GetComponent(typeof(Catchable));
-			catches[_i] = pieceCatchable;
+			Catchable pieceCatchable = (Catchable) pieces[i].GetComponent(typeof(Catchable));
+			catches[i] = pieceCatchable;
 			pieceCatchable.speed = Random.Range(4, 18);
 		}
 		Destroy(pp.ragdollController);

@@ -62,8 +62,8 @@ public class DataScores
 		
 		// byType maps type to summed points; byTypeAndVariant is keyed by the event's typeVariant
 		// string.
-		Helpers.HashtableAddTo ((Hashtable)byType, @event.type, @event.points);
-		Helpers.HashtableAddTo ((Hashtable)byTypeAndVariant, @event.typeVariant, @event.points);
+		Helpers.HashtableAddTo (byType, @event.type, @event.points);
+		Helpers.HashtableAddTo (byTypeAndVariant, @event.typeVariant, @event.points);
 		// Each type gets its own inner variant table the first time it is seen, so HashtableAddTo
 		// always gets a non-null table.
 		if (byTypeThenVariant[@event.type] == null) byTypeThenVariant[@event.type] = new Hashtable();

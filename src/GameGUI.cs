@@ -75,22 +75,22 @@ public class GameGUI : MonoBehaviour
 
 	public IEnumerator SendScores()
 	{
-		EvvivanForm bf;
-		bf = Evvivan.GetForm();
-		bf.AddField("mode", 1); // 1 = new leaderboard format
+		EvvivanForm form;
+		form = Evvivan.GetForm();
+		form.AddField("mode", 1); // 1 = new leaderboard format
 
-		GlobalScore.instance.SaveLeaderboards(bf); // save all scores locally, including Global if Steam
+		GlobalScore.instance.SaveLeaderboards(form); // save all scores locally, including Global if Steam
 			
 		string scoreString = "";
 		foreach(DataScoreLog row in GlobalScore.instance.scoreLog)
 			scoreString = scoreString + row.GetString() + "|";
 
-		bf.AddField("scorelog", scoreString);
+		form.AddField("scorelog", scoreString);
 		
 		/* send me off to the server, and return whatever the
 		   server has to return */
 		WWW serverResponse;
-		serverResponse=bf.Submit("raptor_new_leaderboard");
+		serverResponse=form.Submit("raptor_new_leaderboard");
 		yield return serverResponse;
 
 		if (serverResponse.error!=null)
@@ -101,9 +101,9 @@ public class GameGUI : MonoBehaviour
 		{
 			// Index 0 is not used here; the rank text expects at least three lines, daily rank at
 			// 1 and all-time rank at 2.
-			string[] info=bf.GetLines();
+			string[] info=form.GetLines();
 			
-			if (bf.OK())
+			if (form.OK())
 			{
 			   // Show rank from server!
 				textRank = string.Format("Daily Rank: {0}  |  All-Time Rank: {1}", info[1], info[2]);

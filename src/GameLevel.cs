@@ -29,16 +29,16 @@ public class GameLevel : MonoBehaviour {
 
 	public void Start () {
 		GameObject[] objects = GameObject.FindGameObjectsWithTag("worldcollide");
-		foreach (GameObject evilRaptor in objects){
+		foreach (GameObject worldCollider in objects){
 			// Objects tagged worldcollide keep their colliders but lose their visible mesh.
-			Destroy(evilRaptor.renderer);
-			Destroy(evilRaptor.GetComponent(typeof(MeshFilter)));
+			Destroy(worldCollider.renderer);
+			Destroy(worldCollider.GetComponent(typeof(MeshFilter)));
 		}
 
-		PteranodonController[] pos = FindObjectsOfType(typeof(PteranodonController)) as PteranodonController[];
+		PteranodonController[] pteranodons = FindObjectsOfType(typeof(PteranodonController)) as PteranodonController[];
 		// The intro camera rides a random pteranodon's "Camera Position" child; this needs at
 		// least one pteranodon in the scene.
-		PteranodonController ptero = pos[UnityEngine.Random.Range(0, pos.Length)];
+		PteranodonController ptero = pteranodons[UnityEngine.Random.Range(0, pteranodons.Length)];
 		introCamera.transform.parent = ptero.transform.Find("Camera Position");
 		introCamera.transform.localPosition = Vector3.zero;
 		introCamera.transform.localRotation = Quaternion.identity;

@@ -18,7 +18,7 @@ public class Global : MonoBehaviour {
 	}
 
 	public void Awake () {
-		if ((bool)instance) Destroy(gameObject);
+		if (instance) Destroy(gameObject);
 		else {
 			instance = this;
 			use = this;

@@ -15,7 +15,7 @@ public class GlobalGUI : MonoBehaviour {
 	public void  Awake (){
 		// A duplicate from a reloaded scene destroys itself, so the first instance persists across
 		// loads.
-		if ((bool)instance) Destroy(gameObject);
+		if (instance) Destroy(gameObject);
 		else{
 			instance = this;
 			use = this;

@@ -27,7 +27,7 @@ public class OrbManager : MonoBehaviour {
 
 		// Waits one frame after listening so every orb has run Start and set transformC before
 		// positions are read.
-		orbs = (CollectibleOrb[]) FindObjectsOfType(typeof(CollectibleOrb)) as CollectibleOrb[];
+		orbs = FindObjectsOfType(typeof(CollectibleOrb)) as CollectibleOrb[];
 		DisplayOrbs();
 		yield break; // stop coroutine
 	}
@@ -40,20 +40,19 @@ public class OrbManager : MonoBehaviour {
 		String str = Evvivan.instance.profile.GetString("orbs", String.Empty);
 		GetCollectedOrbs(str);
 
-		int uncollected = 0;
 		int collected = 0;
+		int uncollected = 0;
 		foreach (CollectibleOrb orb in orbs)
 		if (orb.collected){
 			collectedEmitter.Emit(orb.transformC.position, Vector3.zero, orbSize, orbLife, Color.white);
 			// particleID is an index into whichever emitter drew the orb, so each emitter numbers
-			// its own orbs from zero; the counter names are swapped but the indices are still
-			// right.
-			orb.particleID = uncollected;
-			uncollected++;
-		}else{
-			collectibleEmitter.Emit(orb.transformC.position, Vector3.zero, orbSize, orbLife, Color.white);
+			// its own orbs from zero.
 			orb.particleID = collected;
 			collected++;
+		}else{
+			collectibleEmitter.Emit(orb.transformC.position, Vector3.zero, orbSize, orbLife, Color.white);
+			orb.particleID = uncollected;
+			uncollected++;
 		}
 	}
 

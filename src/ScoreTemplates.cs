@@ -20,13 +20,13 @@ public class DataScoreDisplay
 {
 	public int score;
 	public string text;
-	public string text2;
+	public string explain;
 
-	public DataScoreDisplay(int score, string text, string text2)
+	public DataScoreDisplay(int score, string text, string explain)
 	{
 		this.score = score;
 		this.text = text;
-		this.text2 = text2;
+		this.explain = explain;
 	}
 }
 
