@@ -342,24 +342,24 @@ public class GlobalScore : MonoBehaviour {
 	}
 
 	public void MessageJeepDamage(MessageJeepDamage message) {
-		String type = null;
+		String variant = null;
 		float score = 100;
 		String text = null;
 		if (message.piecesLeft == 0) {
 			score = 20000;
 			text = "Trashed the Jeep!";
-			type = "brokeall";
+			variant = "brokeall";
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(12));
 		} else if (message.destroyed) {
-			type = "gone";
+			variant = "gone";
 			score = 1750;
 			text = String.Format("Destroyed {0}!", message.name);
 		} else {
-			type = "broke";
+			variant = "broke";
 			score = 750;
 			text = String.Format("Broken {0}!", message.name);
 		}
-		ScoreEvent("damage", type, text, (int)score);
+		ScoreEvent("damage", variant, text, (int)score);
 	}
 
 	public void MessageCatcher(MessageCatcher message) {
@@ -431,25 +431,25 @@ public class GlobalScore : MonoBehaviour {
 	}
 
 	public void StuntRotation(MessageStuntRotation message) {
-		String type = null;
+		String variant = null;
 		float score = 100;
 		String text = null;
 		if (message.rotationAbs > 720) {
-			type = "720";
+			variant = "720";
 			score = 20000;
 			text = "Epic Roll!";
 		} else if (message.rotationAbs > 360) {
-			type = "360";
+			variant = "360";
 			score = 7000;
 			text = "Super Roll!";
 		} else if (message.rotationAbs > 180) {
-			type = "180";
+			variant = "180";
 			score = 3000;
 			text = "Barrel Roll!";
 		} else {
 			return;
 		}
-		ScoreEvent("stunt", type, text, (int)score);
+		ScoreEvent("stunt", variant, text, (int)score);
 	}
 
 	public void Stunt2Wheel(MessageStunt2Wheel message) {
@@ -677,15 +677,15 @@ public class GlobalScore : MonoBehaviour {
 			return;
 		}
 		score = (int)(score * 1.5f);
-		String rType = type + "-" + variant;
-		var rEvent = (DataRaptorScoreEvent)events[rType];
+		String typeVariant = type + "-" + variant;
+		var rEvent = (DataRaptorScoreEvent)events[typeVariant];
 		if (rEvent == null) {
-			events[rType] = rEvent = new DataRaptorScoreEvent();
+			events[typeVariant] = rEvent = new DataRaptorScoreEvent();
 			rEvent.type = type;
 		}
 		// Only categories seeded in NewLevel have a combo entry; "pickup" has none, so it scores
 		// at the plain multiplier and neither starts nor extends a meter.
-		if (!RuntimeServices.EqualityOperator(comboTime[type], null)) {
+		if (comboTime[type] != null) {
 			// The time added shrinks as the combo grows: the full comboIncrease up to a count of
 			// 4, then 10% less per step, reaching zero at 14.
 			var amt = comboIncrease * (1 - Mathf.Clamp01((Convert.ToSingle(comboValue[type]) - 4) / 10));
@@ -693,13 +693,13 @@ public class GlobalScore : MonoBehaviour {
 			comboValue[type] = Convert.ToInt32(comboValue[type]) + 1;
 			// Keys are gathered first and changed afterwards because writing to comboTime while
 			// enumerating its Keys would break the enumeration.
-			var limited = new UnityScript.Lang.Array();
+			var othersRunning = new UnityScript.Lang.Array();
 			foreach(string key in comboTime.Keys) {
 				if (key != type && Convert.ToInt32(comboValue[key]) > 0) {
-					limited.Add(key);
+					othersRunning.Add(key);
 				}
 			}
-			foreach(string s in limited) {
+			foreach(string s in othersRunning) {
 				// Other live combos get 35% of the same extension, so scoring in one category
 				// keeps the rest from timing out.
 				comboTime[s] = Convert.ToSingle(comboTime[s]) + amt * 0.35f;
@@ -742,14 +742,14 @@ public class GlobalScore : MonoBehaviour {
 		if (scoreLevel >= 1000000) {
 			EvvivanAchievements.instance.StartCoroutine(EvvivanAchievements.instance.Did(4));
 		}
-		if (RuntimeServices.EqualityOperator(scoreByCategory[type], null)) {
+		if (scoreByCategory[type] == null) {
 			scoreByCategory[type] = 0;
 		}
 		scoreByCategory[type] = Convert.ToInt32(scoreByCategory[type]) + score;
-		if (RuntimeServices.EqualityOperator(scoreByCategoryType[rType], null)) {
-			scoreByCategoryType[rType] = 0;
+		if (scoreByCategoryType[typeVariant] == null) {
+			scoreByCategoryType[typeVariant] = 0;
 		}
-		scoreByCategoryType[rType] = Convert.ToInt32(scoreByCategoryType[rType]) + score;
+		scoreByCategoryType[typeVariant] = Convert.ToInt32(scoreByCategoryType[typeVariant]) + score;
 		// Fires once ten distinct type-variant keys have scored; the table is never cleared here,
 		// so the count runs across levels.
 		if (scoreByCategoryType.Keys.Count >= 10) {
