@@ -88,11 +88,12 @@ public class PteranodonController : MonoBehaviour
   TransformUtility.CopyTransformsRecurse(transform, ragdoll.transform);
   
   /* Copy velocities so the ragdoll doesn't start in T-bone formation */
+  Component[] bones = ragdoll.GetComponentsInChildren(typeof(Rigidbody));
   foreach(PteranodonPiece piece in GetComponentsInChildren(typeof(PteranodonPiece)))
   {
    // Live pieces are matched to ragdoll bones by their names, however deep they sit. The ragdoll
    // has no pieces before its Start, so the velocity goes to the bone's rigidbody.
-   foreach(Rigidbody target in ragdoll.GetComponentsInChildren(typeof(Rigidbody)))
+   foreach(Rigidbody target in bones)
     if(target.name == piece.name) target.velocity = piece.velocity;
   }
   

@@ -235,10 +235,11 @@ public class RaptorController : MonoBehaviour {
 		TransformUtility.CopyTransformsRecurse(transform,ragdoll.transform);
 		
 		// copy ragdoll's velocity
+		Rigidbody[] bones = ragdoll.GetComponentsInChildren<Rigidbody>();
 		foreach ( RaptorPiece source in GetComponentsInChildren<RaptorPiece>() ) {
 			// Live bones are paired with ragdoll bones by name, however deep they sit. The ragdoll
 			// has no pieces before its Start, so the velocity goes to the bone's rigidbody.
-			foreach ( Rigidbody target in ragdoll.GetComponentsInChildren<Rigidbody>() )
+			foreach ( Rigidbody target in bones )
 				if ( target.name == source.name ) target.velocity = source.velocity;
 		}
 		
