@@ -29,9 +29,9 @@ public class BlobShadow : MonoBehaviour
   {
    Vector3 world = projPlane.transform.TransformPoint(verts[i]);
   
-   // The height is sampled at the world-space point, made a world height, then raised by
-   // groundOffset so the shadow sits just above the terrain.
-   world.y = Terrain.activeTerrain.SampleHeight(world) + Terrain.activeTerrain.transform.position.y + groundOffset;
+   // The terrain height at the world-space point is raised by groundOffset so the shadow sits
+   // just above the terrain.
+   world.y = Helpers.TerrainHeight(world) + groundOffset;
    
    // The result goes back into this object's local space because mesh vertices are stored as local
    // positions.

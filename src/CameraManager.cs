@@ -185,8 +185,8 @@ public class CameraManager : MonoBehaviour {
       mainCamMT.speed = Vector3.Distance(mainCam.transform.position, highestPriority.target.position) / highestPriority.duration;
       mainCamMT.dest = highestPriority.target.position + highestPriority.target.TransformDirection(new Vector3(4,2,0));
       // The destination is kept at least 2 units above the terrain.
-      if (mainCamMT.dest.y < Terrain.activeTerrain.SampleHeight(mainCamMT.dest) + Terrain.activeTerrain.transform.position.y + 2)
-        mainCamMT.dest.y = Terrain.activeTerrain.SampleHeight(mainCamMT.dest) + Terrain.activeTerrain.transform.position.y + 2;
+      if (mainCamMT.dest.y < Helpers.TerrainHeight(mainCamMT.dest) + 2)
+        mainCamMT.dest.y = Helpers.TerrainHeight(mainCamMT.dest) + 2;
       mainCamMT.enabled = true;
     } else if (id == 5) {
       if (prevState == 5)
@@ -198,8 +198,8 @@ public class CameraManager : MonoBehaviour {
       mainCamRA.enabled = false;
       mainCamMT.speed = Vector3.Distance(mainCam.transform.position, highestPriority.target.position) / highestPriority.duration;
       mainCamMT.dest = highestPriority.target.position + highestPriority.target.TransformDirection(new Vector3(0,2,-5));
-      if (mainCamMT.dest.y < Terrain.activeTerrain.SampleHeight(mainCamMT.dest) + Terrain.activeTerrain.transform.position.y + 2)
-        mainCamMT.dest.y = Terrain.activeTerrain.SampleHeight(mainCamMT.dest) + Terrain.activeTerrain.transform.position.y + 2;
+      if (mainCamMT.dest.y < Helpers.TerrainHeight(mainCamMT.dest) + 2)
+        mainCamMT.dest.y = Helpers.TerrainHeight(mainCamMT.dest) + 2;
       mainCamMT.enabled = true;
     } else if (id == 6) {
       if (prevState == 6)
@@ -212,7 +212,7 @@ public class CameraManager : MonoBehaviour {
       mainCamMT.speed = 1.5F;
       mainCamMT.dest = highestPriority.target.position + highestPriority.target.TransformDirection(new Vector3(UnityEngine.Random.Range(-10, 10),0,30));
       // Height is terrain plus 2 to 15, plus half the player car's height.
-      mainCamMT.dest.y = Terrain.activeTerrain.SampleHeight(mainCamMT.dest) + Terrain.activeTerrain.transform.position.y + UnityEngine.Random.Range(2, 15) + GameLevel.instance.playerCar.transformC.position.y / 2;
+      mainCamMT.dest.y = Helpers.TerrainHeight(mainCamMT.dest) + UnityEngine.Random.Range(2, 15) + GameLevel.instance.playerCar.transformC.position.y / 2;
       mainCamMT.enabled = true;
     } else {
       Debug.Log("Camera Manager Selection Invalid State: " + highestPriority.state);

@@ -38,6 +38,14 @@ public static class Helpers {
 		return Mathf.Lerp(toA, toB, PercentInRange(value, fromA, fromB));
 	}
 
+	/// <summary>
+	/// The active terrain's surface height at a world point. SampleHeight is measured from the
+	/// terrain's own height, which is added here.
+	/// </summary>
+	public static float TerrainHeight (Vector3 point) {
+		return Terrain.activeTerrain.SampleHeight(point) + Terrain.activeTerrain.transform.position.y;
+	}
+
 	public static Rect GuiRectCentered (float width, float height) {
 		return new Rect((1000 - width) / 2, (750 - height) / 2, width, height);
 	}

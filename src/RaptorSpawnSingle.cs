@@ -26,8 +26,8 @@ public class RaptorSpawnSingle : MonoBehaviour {
 		// rotate for 'randomness'
 		transform.Rotate(0,Random.Range(0,360),0);		
 
-		// normalize y to terrain (SampleHeight is relative to the terrain's own height)
-		float y = Terrain.activeTerrain.SampleHeight(transform.position) + Terrain.activeTerrain.transform.position.y;
+		// normalize y to terrain
+		float y = Helpers.TerrainHeight(transform.position);
 		// The spawn height is snapped to the terrain surface.
 		Vector3 position = transform.position;
 		position.y = y;
